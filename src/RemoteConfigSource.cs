@@ -1,0 +1,8 @@
+/// <summary>
+/// UNITY is 0, so an unset value defaults to UNITY.
+/// </summary>
+public enum RemoteConfigSource
+{
+    UNITY = 0,
+    FIREBASE = 1
+}

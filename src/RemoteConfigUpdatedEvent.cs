@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries no data. Listeners read the new values from RemoteSettingsConfig's static properties.
+/// </summary>
+public class RemoteConfigUpdatedEvent : IEventParameterBase
+{
+}
