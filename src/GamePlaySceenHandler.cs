@@ -256,7 +256,7 @@ public class GamePlaySceenHandler : InstanceManager<GamePlaySceenHandler>, IScre
         // Once the daily free-gold ad count reaches the remote per-day limit, no ad is offered.
         if (InstanceManager<PersistentDataManager>.Instance.GetFreeGoldAdsCounter() >= RemoteSettingsConfig.FreeGoldAdsPerDay)
         {
-            PopupCommon.Show("Out of service!\nPlease come back later!");
+            PopupCommon.Show("Out of service!\nPlease come back later!", null);
             return;
         }
 

@@ -93,7 +93,7 @@ public class GameSettingSceenHandler : InstanceManager<GameSettingSceenHandler>,
 		// A realtime wait still runs while the game is paused. The action fires 0.5 s before the
 		// hide clip ends. A clip shorter than 0.5 s gives a negative wait, which ends at once.
 		yield return new WaitForSecondsRealtime(AnimatorUtilities.GetAnimLength(anim, "menu_hide") - 0.5f);
-		InstanceManager<Game2258.GameManager>.Instance.OnGamePause(pause: false);
+		InstanceManager<Game2258.GameManager>.Instance.OnGamePause(isPause: false);
 	}
 
 	private IEnumerator OnReplay()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Game2258;
 using PeldaTro;
 using TMPro;
 using UnityEngine;
