@@ -1,0 +1,92 @@
+// Stand-in for Unity's Social API (UnityEngine.Social) and the UnityEngine.SocialPlatforms
+// interfaces it hands out. Sign-in succeeds at once with a local player ("signin" log channel);
+// reported scores are kept, the best per leaderboard, in Social.Scores ("score" channel); showing
+// the achievements UI is recorded on the "ui" channel. Google Play Games shares this local user.
+using System;
+using System.Collections.Generic;
+using Stubs;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILocalUser
+    {
+        string userName { get; }
+        bool authenticated { get; }
+        void Authenticate(Action<bool> callback);
+    }
+
+    public interface IAchievement
+    {
+        string id { get; }
+        bool completed { get; }
+    }
+}
+
+namespace UnityEngine
+{
+    public static class Social
+    {
+        /// <summary>
+        /// Best score reported per leaderboard id.
+        /// </summary>
+        public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
+
+        private static LocalUser user = new LocalUser();
+
+        static Social()
+        {
+            EngineHost.OnReset += () =>
+            {
+                user = new LocalUser();
+                Scores.Clear();
+            };
+        }
+
+        public static ILocalUser localUser => user;
+
+        /// <summary>
+        /// Fails (false) when the player is not signed in.
+        /// </summary>
+        public static void ReportScore(long score, string board, Action<bool> callback)
+        {
+            bool ok = user.authenticated;
+            if (ok)
+            {
+                long best;
+                if (!Scores.TryGetValue(board, out best) || score > best)
+                {
+                    Scores[board] = score;
+                }
+
+                StubLog.Add("score", board + " " + score);
+            }
+
+            if (callback != null)
+            {
+                callback(ok);
+            }
+        }
+
+        public static void ShowAchievementsUI()
+        {
+            StubLog.Add("ui", "achievements");
+        }
+
+        private class LocalUser : ILocalUser
+        {
+            public string userName => "Local Player";
+            public bool authenticated { get; private set; }
+
+            public void Authenticate(Action<bool> callback)
+            {
+                authenticated = true;
+                StubLog.Add("signin", userName);
+                if (callback != null)
+                {
+                    callback(true);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,114 @@
+// Stand-in for the Unity engine's rendering holders: Renderer, SpriteRenderer, MeshRenderer,
+// Sprite, Texture2D, Material, SortingLayer, Canvas, CanvasGroup and the GUI calls used by OnGUI.
+// Nothing is drawn; they hold the values the game sets and reads.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public int sortingLayerID;
+        public int sortingOrder;
+        public Material material;
+
+        public string sortingLayerName
+        {
+            get { return SortingLayer.IDToName(sortingLayerID); }
+            set { sortingLayerID = SortingLayer.NameToID(value); }
+        }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class Texture : Object
+    {
+        public int width { get; protected set; }
+        public int height { get; protected set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D() : this(2, 2) { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : null };
+        }
+    }
+
+    public class Material : Object
+    {
+        private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+
+        public void SetFloat(string name, float value) { m_Floats[name] = value; }
+        public float GetFloat(string name) { return m_Floats.TryGetValue(name, out float v) ? v : 0f; }
+        public void SetColor(string name, Color value) { m_Colors[name] = value; }
+        public Color GetColor(string name) { return m_Colors.TryGetValue(name, out Color v) ? v : Color.white; }
+    }
+
+    // Layer ids are handed out in the order names are first asked for ("Default" is 0).
+    public static class SortingLayer
+    {
+        private static readonly List<string> s_Names = new List<string> { "Default" };
+
+        public static int NameToID(string name)
+        {
+            int i = s_Names.IndexOf(name);
+            if (i >= 0) return i;
+            s_Names.Add(name);
+            return s_Names.Count - 1;
+        }
+
+        public static string IDToName(int id) { return id >= 0 && id < s_Names.Count ? s_Names[id] : ""; }
+    }
+
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode;
+        public Camera worldCamera;
+        public int sortingOrder;
+        public int sortingLayerID;
+        public bool overrideSorting;
+
+        public string sortingLayerName
+        {
+            get { return SortingLayer.IDToName(sortingLayerID); }
+            set { sortingLayerID = SortingLayer.NameToID(value); }
+        }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+    }
+
+    public class GUIStyle { }
+
+    public static class GUILayout
+    {
+        public static void BeginArea(Rect screenRect, GUIStyle style) { }
+        public static void EndArea() { }
+    }
+}

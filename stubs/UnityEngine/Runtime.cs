@@ -1,0 +1,222 @@
+// Stand-in for the Unity engine's static services: Time (stepped by EngineHost.Step), Application,
+// Screen, PlayerPrefs (a JSON file in the data folder), Resources (files beside the build output;
+// art as blank placeholders), TextAsset, JsonUtility (Newtonsoft.Json with Unity's field rules),
+// Debug (stderr) and Random (seedable).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static int frameCount { get; internal set; }
+
+        internal static void Clear()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            timeScale = 1f;
+            frameCount = 0;
+        }
+    }
+
+    public static class Application
+    {
+        private static string s_DataPath = Path.Combine(Path.GetTempPath(), "unity-game-data");
+
+        public static string identifier { get { return "com.blockpuzzle.game"; } }
+
+        public static string persistentDataPath
+        {
+            get { return s_DataPath; }
+            set
+            {
+                s_DataPath = value;
+                PlayerPrefs.Unload();
+            }
+        }
+
+        public static void OpenURL(string url) { Stubs.StubLog.Add("url", url); }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1080;
+        public static int height { get; set; } = 1920;
+    }
+
+    // Saved to <persistentDataPath>/playerprefs.json on every Set (and on Save), loaded lazily.
+    public static class PlayerPrefs
+    {
+        private static Dictionary<string, object> s_Values;
+
+        private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
+
+        internal static void Unload() { s_Values = null; }
+
+        private static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (s_Values != null) return s_Values;
+                s_Values = new Dictionary<string, object>();
+                if (File.Exists(FilePath))
+                {
+                    foreach (var p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
+                    {
+                        if (p.Value.Type == JTokenType.Integer) s_Values[p.Name] = p.Value.Value<int>();
+                        else if (p.Value.Type == JTokenType.Float) s_Values[p.Name] = p.Value.Value<float>();
+                        else s_Values[p.Name] = p.Value.Value<string>();
+                    }
+                }
+                return s_Values;
+            }
+        }
+
+        private static T Get<T>(string key, T defaultValue)
+        {
+            return Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
+        }
+
+        private static void Set(string key, object value)
+        {
+            Values[key] = value;
+            Save();
+        }
+
+        public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
+        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
+        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value ?? ""); }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+
+        public static void Save()
+        {
+            if (s_Values == null) return;
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(s_Values, Formatting.Indented));
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        private readonly string m_Text;
+        private readonly byte[] m_Bytes;
+
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Text = text; m_Bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+        internal TextAsset(byte[] bytes) { m_Bytes = bytes; m_Text = System.Text.Encoding.UTF8.GetString(bytes); }
+
+        public string text { get { return m_Text; } }
+        public byte[] bytes { get { return m_Bytes; } }
+    }
+
+    public static class Resources
+    {
+        // TextAsset: <build output>/Resources/<path>.json|.txt|.bytes; art: a blank placeholder.
+        public static T Load<T>(string path) where T : Object
+        {
+            if (typeof(T) == typeof(TextAsset))
+            {
+                string basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+                foreach (string ext in new[] { ".json", ".txt", ".bytes" })
+                    if (File.Exists(basePath + ext))
+                        return (T)(Object)new TextAsset(File.ReadAllBytes(basePath + ext)) { name = Path.GetFileName(path) };
+                return null;
+            }
+            if (typeof(T) == typeof(GameObject) || typeof(Component).IsAssignableFrom(typeof(T))) return null;
+            T placeholder = (T)Activator.CreateInstance(typeof(T), true);
+            placeholder.name = Path.GetFileName(path);
+            return placeholder;
+        }
+    }
+
+    // Unity's rules: public fields and [SerializeField] private fields; no properties.
+    public static class JsonUtility
+    {
+        private class FieldsResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                var members = new List<MemberInfo>();
+                for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                            members.Add(f);
+                return members;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                JsonProperty p = base.CreateProperty(member, memberSerialization);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+
+        private static readonly JsonSerializerSettings s_Settings = new JsonSerializerSettings
+        {
+            ContractResolver = new FieldsResolver(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+        };
+
+        public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, s_Settings); }
+        public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, s_Settings); }
+        public static string ToJson(object obj) { return ToJson(obj, false); }
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
+        }
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
+        }
+    }
+
+    // Log and LogWarning print only when UNITY_LOG=1; errors and exceptions always go to stderr.
+    public static class Debug
+    {
+        private static readonly bool s_Verbose = Environment.GetEnvironmentVariable("UNITY_LOG") == "1";
+
+        public static void Log(object message) { if (s_Verbose) Console.Error.WriteLine(message); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarning(object message) { if (s_Verbose) Console.Error.WriteLine("Warning: " + message); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+    }
+
+    public static class Random
+    {
+        private static System.Random s_Random = new System.Random();
+
+        public static void InitState(int seed) { s_Random = new System.Random(seed); }
+        internal static void Clear() { s_Random = new System.Random(); }
+
+        // max excluded
+        public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
+
+        // max included
+        public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }
+
+        public static float value { get { return (float)s_Random.NextDouble(); } }
+    }
+}
