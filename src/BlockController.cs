@@ -15,11 +15,17 @@ using UnityEngine;
 /// SinglieBlocksPositions is read back from those children; RotateBlock turns the offsets about
 /// the (0, 0) cell and moves the children to match.
 ///
+/// The cells' pivot is the grid cell prefab's pivot: a cell lands on the grid cell nearest to it
+/// (MapManager.GetIndexesByPos).
+///
 /// Dragging (in Update, while its own touch flag and TouchManager.IsEnabled are on): a press
-/// (Input.GetMouseButtonDown(0) at Input.mousePosition) within reach of one of its cells picks it
-/// up; the piece is drawn at grid size, held dragOffsetY world units above the finger, while
-/// Input.GetMouseButton(0) holds; shadows and the line preview show where it would land; on
-/// Input.GetMouseButtonUp(0) it is placed if all its cells fit, otherwise it goes back to the tray.
+/// (Input.GetMouseButtonDown(0) at Input.mousePosition, through Camera.main.ScreenToWorldPoint)
+/// within one cell (plus touchMargin) of one of its cells picks it up, the piece with the nearest
+/// cell winning. While Input.GetMouseButton(0) holds, the piece sits at the finger plus
+/// (0, dragOffsetY) with its cells one grid cell apart (cell k at piece position + globalScale *
+/// its tray local position), and shadows and the line preview show where it would land. On
+/// Input.GetMouseButtonUp(0) (moved to the release point first) it is placed if all its cells fit,
+/// otherwise it goes back to the tray.
 /// </summary>
 public class BlockController : MonoBehaviour
 {

@@ -1,34 +1,14 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Event bus: listeners register per event type, and TriggerEvent calls that type's listeners at
 /// once, on the caller's thread, in the order they were added. Adding the same listener twice
-/// registers it twice. Instance is the scene's EventManager; one is made on first use when the
-/// scene holds none, so the bus also works during other objects' Awake.
+/// registers it twice.
 /// </summary>
-public class EventManager : MonoBehaviour
+public class EventManager : InstanceManager<EventManager>
 {
-    private static EventManager instance;
-
     private readonly Dictionary<Type, List<Delegate>> listeners = new Dictionary<Type, List<Delegate>>();
-
-    public static EventManager Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = FindObjectOfType<EventManager>();
-                if (instance == null)
-                {
-                    instance = new GameObject("EventManager").AddComponent<EventManager>();
-                }
-            }
-            return instance;
-        }
-    }
 
     public void AddListener<T>(Action<T> listener) where T : IEventParameterBase
     {

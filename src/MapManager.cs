@@ -458,6 +458,7 @@ public class MapManager : AbstractGameEventsHandler<MapManager>
                     coinGB.transform.position = blockPostion;
                     coinGB.GetComponent<Coin>().SetNewPosition(GridTransforms);
                     coinGB.GetComponent<Coin>().CoinValue = blockState.extraIntValue;
+                    coinGB.GetComponent<Coin>().IsRewardOfQuest = blockState.IsRewardOfQuest;
 
                     if (blockState.spriteType > 0 && BlockSpriteDictionary.ContainsKey((BlockSpriteType)blockState.spriteType))
                     {

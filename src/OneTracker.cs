@@ -1,30 +1,10 @@
 using Firebase.Analytics;
-using UnityEngine;
 
 /// <summary>
-/// Sends the game's analytics events to Firebase Analytics. Instance is the scene's OneTracker;
-/// one is made on first use when the scene holds none.
+/// Sends the game's analytics events to Firebase Analytics.
 /// </summary>
-public class OneTracker : MonoBehaviour
+public class OneTracker : InstanceManager<OneTracker>
 {
-    private static OneTracker instance;
-
-    public static OneTracker Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = FindObjectOfType<OneTracker>();
-                if (instance == null)
-                {
-                    instance = new GameObject("OneTracker").AddComponent<OneTracker>();
-                }
-            }
-            return instance;
-        }
-    }
-
     public void TriggerEvent(string eventName)
     {
         FirebaseAnalytics.LogEvent(eventName);

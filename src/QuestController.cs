@@ -157,7 +157,9 @@ public class QuestController : SingletonBehaviour<QuestController>
         }
     }
 
-    /// <summary>Quest coins on the board not yet collected.</summary>
+    /// <summary>
+    /// Quest coins on the board not yet collected.
+    /// </summary>
     int RewardCoinsOnBoard()
     {
         Transform[,] grid = InstanceManager<MapManager>.Instance.GridTransforms;
@@ -169,7 +171,7 @@ public class QuestController : SingletonBehaviour<QuestController>
         foreach (Transform cell in grid)
         {
             Coin coin = cell ? cell.GetComponentInChildren<Coin>() : null;
-            if (coin && coin.IsRewardOfQuest && !coin.IsDestroy)
+            if (coin && !coin.IsDestroy && coin.IsRewardOfQuest)
             {
                 count++;
             }

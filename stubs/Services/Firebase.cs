@@ -65,10 +65,6 @@ namespace Firebase.Analytics
     /// </summary>
     public static class FirebaseAnalytics
     {
-        public const string EventScreenView = "screen_view";
-        public const string ParameterScreenName = "screen_name";
-        public const string ParameterScreenClass = "screen_class";
-
         public static void LogEvent(string name)
         {
             LogEvent(name, new Parameter[0]);
@@ -79,29 +75,9 @@ namespace Firebase.Analytics
             LogEvent(name, new Parameter(parameterName, parameterValue));
         }
 
-        public static void LogEvent(string name, string parameterName, long parameterValue)
-        {
-            LogEvent(name, new Parameter(parameterName, parameterValue));
-        }
-
-        public static void LogEvent(string name, string parameterName, int parameterValue)
-        {
-            LogEvent(name, new Parameter(parameterName, parameterValue));
-        }
-
-        public static void LogEvent(string name, string parameterName, double parameterValue)
-        {
-            LogEvent(name, new Parameter(parameterName, parameterValue));
-        }
-
         public static void LogEvent(string name, params Parameter[] parameters)
         {
             StubLog.Add("analytics", parameters.Length == 0 ? name : name + " " + string.Join(", ", parameters.Select(p => p.ToString())));
-        }
-
-        public static void SetCurrentScreen(string screenName, string screenClass)
-        {
-            LogEvent(EventScreenView, new Parameter(ParameterScreenName, screenName));
         }
     }
 }

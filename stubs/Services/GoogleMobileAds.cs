@@ -14,9 +14,11 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
+        /// <summary>
+        /// Nothing to set up here.
+        /// </summary>
         public static void Initialize(string appId)
         {
-            StubLog.Add("ads", "admob initialize " + appId);
         }
     }
 

@@ -11,7 +11,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        string userName { get; }
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
@@ -75,13 +74,12 @@ namespace UnityEngine
 
         private class LocalUser : ILocalUser
         {
-            public string userName => "Local Player";
             public bool authenticated { get; private set; }
 
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = true;
-                StubLog.Add("signin", userName);
+                StubLog.Add("signin", "Local Player");
                 if (callback != null)
                 {
                     callback(true);

@@ -39,7 +39,6 @@ namespace UnityEngine.Advertisements
         public static void Initialize(string gameId)
         {
             isInitialized = true;
-            StubLog.Add("ads", "unity initialize " + gameId);
         }
 
         public static bool IsReady(string placementId)

@@ -7,8 +7,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public bool orthographic = true;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public Color backgroundColor = Color.black;
 
         // the enabled camera tagged MainCamera
         public static Camera main

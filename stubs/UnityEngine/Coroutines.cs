@@ -15,7 +15,7 @@ namespace UnityEngine
         internal IEnumerator Routine;
         internal object Wait;          // what the routine last yielded
         internal int WaitFrame;        // frame in which it yielded
-        internal float ResumeAt;       // for WaitForSeconds / WaitForSecondsRealtime
+        internal double ResumeAt;      // for WaitForSeconds (scaled time)
         internal bool Done;
     }
 
@@ -27,9 +27,9 @@ namespace UnityEngine
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        private readonly float m_End;
-        public WaitForSecondsRealtime(float time) { m_End = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_End; } }
+        private readonly double m_End;
+        public WaitForSecondsRealtime(float time) { m_End = Time.s_UnscaledTime + time; }
+        public override bool keepWaiting { get { return Time.s_UnscaledTime + 1e-6 < m_End; } }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -56,32 +56,27 @@ namespace UnityEngine
         public override bool keepWaiting { get { return m_Predicate(); } }
     }
 
-    // Reads the URL (file://... or a local path) when created; other URLs fail with an error.
+    // Reads the URL (file://... or a local path) when created; other URLs give nothing.
     [Obsolete("Use UnityWebRequest")]
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
-        public string url { get; private set; }
-        public string error { get; private set; }
-        public byte[] bytes { get; private set; }
-        public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
-        public bool isDone { get { return true; } }
+        private readonly byte[] m_Bytes;
+
+        public string text { get { return m_Bytes == null ? "" : System.Text.Encoding.UTF8.GetString(m_Bytes); } }
 
         // a blank texture when something was read
-        public Texture2D texture { get { return bytes == null ? null : new Texture2D(); } }
+        public Texture2D texture { get { return m_Bytes == null ? null : new Texture2D(); } }
 
         public WWW(string url)
         {
-            this.url = url;
             string path = url != null && url.StartsWith("file://") ? new Uri(url).LocalPath : url;
             try
             {
-                if (!string.IsNullOrEmpty(path) && !path.Contains("://") && File.Exists(path)) bytes = File.ReadAllBytes(path);
-                else error = "Cannot resolve destination host";
+                if (!string.IsNullOrEmpty(path) && !path.Contains("://") && File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
             }
-            catch (Exception e) { error = e.Message; }
+            catch (IOException) { }
         }
 
         public override bool keepWaiting { get { return false; } }
-        public void Dispose() { }
     }
 }

@@ -33,18 +33,15 @@ namespace UnityEngine
         {
             public MonoBehaviour Target;
             public string Method;
-            public float Due, Repeat;
+            public double Due;
+            public float Repeat;
         }
 
         // ---- the frame ----
 
         public static void Step(float deltaTime)
         {
-            Time.frameCount++;
-            Time.unscaledDeltaTime = deltaTime;
-            Time.unscaledTime += deltaTime;
-            Time.deltaTime = deltaTime * Time.timeScale;
-            Time.time += Time.deltaTime;
+            Time.Advance(deltaTime);
 
             if (!s_SceneLoaded)
             {
@@ -145,14 +142,23 @@ namespace UnityEngine
             CancelInvokes(b, null);
         }
 
-        internal static IEnumerable<GameObject> AllGameObjects() { return s_GameObjects.ToArray(); }
+        // scene objects only (prefabs are left out)
+        internal static IEnumerable<GameObject> AllGameObjects() { return s_GameObjects.Where(g => !g.IsPrefab).ToArray(); }
+
+        // Makes the object (and all below it) a prefab asset, as the editor would hold it: outside the
+        // scene (no messages, not found by Find/FindObjectsOfType), a source for Instantiate only.
+        // Components added to it later get no Awake either; its clones are ordinary scene objects.
+        public static void MarkAsPrefab(GameObject root)
+        {
+            root.m_IsPrefab = true;
+        }
 
         // ---- life cycle ----
 
         // The object has become active in the hierarchy: Awake (once) and OnEnable down the tree.
         internal static void Activate(GameObject go)
         {
-            if (!go.activeInHierarchy) return;
+            if (!go.activeInHierarchy || go.IsPrefab) return;
             foreach (Component c in go.ComponentList().ToArray())
             {
                 Awaken(c);
@@ -165,7 +171,7 @@ namespace UnityEngine
 
         internal static void Awaken(Component c)
         {
-            if (c.m_Destroyed) return;
+            if (c.m_Destroyed || c.gameObject.IsPrefab) return;
             if (!c.m_Awoken)
             {
                 c.m_Awoken = true;
@@ -261,7 +267,7 @@ namespace UnityEngine
             if (y is IEnumerator nested && !(y is CustomYieldInstruction))
                 y = StartCoroutine(c.Owner, nested);
             c.Wait = y;
-            if (y is WaitForSeconds w) c.ResumeAt = Time.time + w.m_Seconds;
+            if (y is WaitForSeconds w) c.ResumeAt = Time.s_Time + w.m_Seconds;
         }
 
         private static void Finish(Coroutine c)
@@ -278,7 +284,7 @@ namespace UnityEngine
             if (endOfFrame || c.WaitFrame >= Time.frameCount) return false;
             switch (c.Wait)
             {
-                case WaitForSeconds _: return Time.time >= c.ResumeAt;
+                case WaitForSeconds _: return Time.s_Time + 1e-6 >= c.ResumeAt;
                 case CustomYieldInstruction y: return !y.keepWaiting;
                 case Coroutine child: return child.Done;
                 default: return true;
@@ -304,7 +310,7 @@ namespace UnityEngine
 
         internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
         {
-            s_Invokes.Add(new InvokeCall { Target = target, Method = method, Due = Time.time + time, Repeat = repeat });
+            s_Invokes.Add(new InvokeCall { Target = target, Method = method, Due = Time.s_Time + time, Repeat = repeat });
         }
 
         internal static void CancelInvokes(MonoBehaviour target, string method)
@@ -321,7 +327,7 @@ namespace UnityEngine
         {
             foreach (InvokeCall call in s_Invokes.ToArray())
             {
-                if (!s_Invokes.Contains(call) || Time.time < call.Due) continue;
+                if (!s_Invokes.Contains(call) || Time.s_Time + 1e-6 < call.Due) continue;
                 if (call.Repeat > 0f) call.Due += call.Repeat;
                 else s_Invokes.Remove(call);
                 MethodInfo m = FindMethod(call.Target.GetType(), call.Method, 0);

@@ -12,6 +12,7 @@ namespace UnityEngine
         private readonly List<Component> m_Components = new List<Component>();
         private Transform m_Transform;
         private bool m_ActiveSelf;
+        internal bool m_IsPrefab;
 
         public string tag = "Untagged";
         public int layer;
@@ -45,6 +46,8 @@ namespace UnityEngine
 
         [Obsolete("use activeSelf or activeInHierarchy")]
         public bool active { get { return activeInHierarchy; } }
+
+        internal bool IsPrefab { get { return m_Transform.root.gameObject.m_IsPrefab; } }
 
         public bool CompareTag(string tag) { return this.tag == tag; }
 

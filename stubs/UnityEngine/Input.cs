@@ -5,15 +5,13 @@ namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -26,7 +24,6 @@ namespace UnityEngine
         public static Touch[] touches { get { return s_Touching ? new[] { s_Touch } : new Touch[0]; } }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static Vector3 mousePosition { get; private set; }
-        public static bool touchSupported { get { return true; } }
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
         public static bool GetMouseButton(int button) { return button == 0 && s_Touching && s_Touch.phase != TouchPhase.Ended && s_Touch.phase != TouchPhase.Canceled; }
@@ -36,7 +33,7 @@ namespace UnityEngine
         public static void SimulateTouch(Vector2 screenPosition, TouchPhase phase)
         {
             Vector2 delta = s_Touching && phase != TouchPhase.Began ? screenPosition - s_Touch.position : Vector2.zero;
-            s_Touch = new Touch { fingerId = 0, position = screenPosition, deltaPosition = delta, phase = phase, tapCount = 1 };
+            s_Touch = new Touch { position = screenPosition, deltaPosition = delta, phase = phase };
             s_Touching = true;
             mousePosition = screenPosition;
             if (phase == TouchPhase.Began) s_MouseDown = true;
@@ -48,7 +45,7 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             if (s_Touch.phase == TouchPhase.Ended || s_Touch.phase == TouchPhase.Canceled) s_Touching = false;
-            else s_Touch = new Touch { fingerId = 0, position = s_Touch.position, phase = TouchPhase.Stationary, tapCount = 1 };
+            else s_Touch = new Touch { position = s_Touch.position, phase = TouchPhase.Stationary };
             s_MouseDown = s_MouseUp = false;
             s_KeysDown.Clear();
         }

@@ -150,9 +150,9 @@ namespace UnityEngine
             {
                 if (worldSpace)
                 {
-                    Vector3 p = rt.localPosition; Quaternion r = rt.localRotation; Vector3 s = rt.localScale;
                     rt.SetParentRaw(parent);
-                    rt.position = p; rt.rotation = r; rt.localScale = s;
+                    rt.position = sourceGo.transform.position;
+                    rt.rotation = sourceGo.transform.rotation;
                 }
                 else rt.SetParentRaw(parent);
             }
@@ -173,6 +173,7 @@ namespace UnityEngine
             {
                 if (c is Transform) continue;
                 Component copy = go.CreateComponent(c.GetType());
+                if (c is Behaviour b) ((Behaviour)copy).enabled = b.enabled;
                 map[c] = copy;
             }
             for (int i = 0; i < st.childCount; i++)
@@ -200,7 +201,7 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                 f.SetValue(dst, Map(f.GetValue(src), map, depth));
             }
         }
@@ -232,7 +233,7 @@ namespace UnityEngine
                 foreach (DictionaryEntry e in dict) copy[Map(e.Key, map, depth + 1)] = Map(e.Value, map, depth + 1);
                 return copy;
             }
-            if ((type.Attributes & TypeAttributes.Serializable) != 0) return Copy(value, map, depth + 1);
+            if (type.IsDefined(typeof(SerializableAttribute), false)) return Copy(value, map, depth + 1);
             return value;
         }
 

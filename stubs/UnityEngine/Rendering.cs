@@ -35,8 +35,7 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D() : this(2, 2) { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D() { width = 2; height = 2; }
     }
 
     public class Sprite : Object
@@ -100,8 +99,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class GUIStyle { }

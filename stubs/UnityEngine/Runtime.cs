@@ -15,18 +15,31 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float time { get; internal set; }
+        // summed in double so long runs do not drift; waits compare with a 1e-6 s tolerance
+        internal static double s_Time, s_UnscaledTime;
+
+        public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
+        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
 
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            s_UnscaledTime += dt;
+            deltaTime = dt * timeScale;
+            s_Time += deltaTime;
+        }
+
         internal static void Clear()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            s_Time = s_UnscaledTime = 0;
+            deltaTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
             frameCount = 0;
         }
@@ -102,9 +115,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void Save()
         {
@@ -117,19 +127,17 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly string m_Text;
-        private readonly byte[] m_Bytes;
 
         public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Text = text; m_Bytes = System.Text.Encoding.UTF8.GetBytes(text); }
-        internal TextAsset(byte[] bytes) { m_Bytes = bytes; m_Text = System.Text.Encoding.UTF8.GetString(bytes); }
+        public TextAsset(string text) { m_Text = text; }
 
         public string text { get { return m_Text; } }
-        public byte[] bytes { get { return m_Bytes; } }
     }
 
     public static class Resources
     {
-        // TextAsset: <build output>/Resources/<path>.json|.txt|.bytes; art: a blank placeholder.
+        // TextAsset: <build output>/Resources/<path>.json|.txt|.bytes; anything else: a blank placeholder
+        // (a GameObject or component as an empty prefab).
         public static T Load<T>(string path) where T : Object
         {
             if (typeof(T) == typeof(TextAsset))
@@ -137,10 +145,15 @@ namespace UnityEngine
                 string basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
                 foreach (string ext in new[] { ".json", ".txt", ".bytes" })
                     if (File.Exists(basePath + ext))
-                        return (T)(Object)new TextAsset(File.ReadAllBytes(basePath + ext)) { name = Path.GetFileName(path) };
+                        return (T)(Object)new TextAsset(File.ReadAllText(basePath + ext)) { name = Path.GetFileName(path) };
                 return null;
             }
-            if (typeof(T) == typeof(GameObject) || typeof(Component).IsAssignableFrom(typeof(T))) return null;
+            if (typeof(T) == typeof(GameObject) || typeof(Component).IsAssignableFrom(typeof(T)))
+            {
+                var go = new GameObject(Path.GetFileName(path));
+                EngineHost.MarkAsPrefab(go);
+                return typeof(T) == typeof(GameObject) ? (T)(Object)go : (T)(Object)go.AddComponent(typeof(T));
+            }
             T placeholder = (T)Activator.CreateInstance(typeof(T), true);
             placeholder.name = Path.GetFileName(path);
             return placeholder;
@@ -157,7 +170,7 @@ namespace UnityEngine
                 var members = new List<MemberInfo>();
                 for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                        if (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                             members.Add(f);
                 return members;
             }
@@ -195,12 +208,9 @@ namespace UnityEngine
         private static readonly bool s_Verbose = Environment.GetEnvironmentVariable("UNITY_LOG") == "1";
 
         public static void Log(object message) { if (s_Verbose) Console.Error.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { if (s_Verbose) Console.Error.WriteLine("Warning: " + message); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
     }
 

@@ -13,7 +13,6 @@ namespace UnityEngine.UI
         private Material m_Material;
 
         public Color color = Color.white;
-        public bool raycastTarget = true;
 
         // Unless one is set, every Graphic shares the one default UI material, as in Unity.
         public Material material
