@@ -19,8 +19,8 @@ public class MenuLuckyWheel : Dialog<MenuLuckyWheel> {
 
     bool IsRotating;
     /// <summary>
-    /// The cap is read from remote settings when the object is created and is refreshed when a
-    /// remote config update event arrives.
+    /// The cap is read from remote settings when the wheel opens and is refreshed when a remote
+    /// config update event arrives.
     /// </summary>
     private int maxWatchAdTimesPerday = (int) RemoteSettingsConfig.LuckyMaxAdWatchPerDay;
 
@@ -178,6 +178,7 @@ public class MenuLuckyWheel : Dialog<MenuLuckyWheel> {
         EventManager.Instance.AddListener<OnLuckyWheelTurnChange> (OnLuckyWheelTurnChange);
         EventManager.Instance.AddListener<RemoteConfigUpdatedEvent> (OnRemoteConfigUpdatedEvent);
         AdsController.Instance.Load (AdPlacement.LuckyWheel, null);
+        maxWatchAdTimesPerday = (int) RemoteSettingsConfig.LuckyMaxAdWatchPerDay;
         // The button state is set only when the menu opens. It is not updated after each ad.
         buttonFreeTurn.interactable = !IsOverRewardAdsTime ();
     }
