@@ -24,9 +24,13 @@ public class GameHost
     /// <summary>True once "quit" has run.</summary>
     public bool HasQuit { get; private set; }
 
-    public GameHost(string dataDir, int? seed = null)
+    /// <param name="remoteConfigSource">RemoteSettingsConfig's inspector choice of remote config source.</param>
+    public GameHost(string dataDir, int? seed = null, RemoteConfigSource remoteConfigSource = RemoteConfigSource.UNITY)
     {
         EngineHost.Reset();
+        // A launch starts with fresh statics. AdsController keeps its instance in a static that
+        // only its OnDestroy clears (Instance tests it with ??), and Reset sends no messages.
+        typeof(PeldaTro.AdsController).GetField("_adsController", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         Directory.CreateDirectory(dataDir);
         Application.persistentDataPath = Path.GetFullPath(dataDir);
         if (seed.HasValue)
@@ -35,7 +39,7 @@ public class GameHost
         }
         logShown = StubLog.Lines.Count;
 
-        var scene = new SceneBuilder();
+        var scene = new SceneBuilder { RemoteConfigSource = remoteConfigSource };
         scene.Build();
         canvas = scene.Canvas;
         Step(1f);
@@ -234,7 +238,7 @@ public class GameHost
         var sb = new StringBuilder();
         UIManager ui = UIManager.Instance;
         var layers = canvas.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToList();
-        var screens = new[] { ui.menuScreen, ui.gamePlayScreen, ui.gameOverScreen, ui.settingScreen, ui.tutScreen };
+        var screens = new[] { ui.menuScreen, ui.gamePlayScreen, ui.gameOverScreen, ui.settingScreen, ui.pauseScreen, ui.tutScreen };
         sb.Append("screen: ").Append(string.Join("+", layers.Where(t => screens.Contains(t.gameObject)).Select(t => t.name)));
         var dialogs = layers.Where(t => t.GetComponent<Dialog>()).Select(t => t.name).ToList();
         if (dialogs.Count > 0)

@@ -27,6 +27,7 @@ public partial class SceneBuilder
         ui.gamePlayScreen = GameplayScreen();
         ui.gameOverScreen = GameOverScreen();
         ui.settingScreen = SettingsScreen();
+        ui.pauseScreen = PauseScreen();
         ui.tutScreen = Ui(Canvas, "Tutorial");
 
         Overlays();
@@ -129,6 +130,8 @@ public partial class SceneBuilder
         theme.backgroundGradient = Ui(play, "Background").AddComponent<Image>();
         theme.backgroundGradient.material = new Material { name = "Gradient" };
         theme.scoreBg = Ui(play, "ScoreBackground").AddComponent<Image>();
+        // Shrinks the score panel on screens narrower than 9:16.
+        theme.scoreBg.gameObject.AddComponent<LongScreenResize>();
         return play;
     }
 
@@ -169,6 +172,19 @@ public partial class SceneBuilder
         // The theme button's inspector OnClick: ThemeChooser.Next.
         Btn(settings, "Theme").onClick.AddListener(themeChooser.Next);
         return settings;
+    }
+
+    /// <summary>The pause screen: nothing in the scripts opens it (UIManager.EnableScreen does).</summary>
+    GameObject PauseScreen()
+    {
+        GameObject pause = Ui(Canvas, "PauseScreen");
+        GamePauseSceenHandler p = pause.AddComponent<GamePauseSceenHandler>();
+        p.btnResume = Btn(pause, "Resume");
+        p.btnReplay = Btn(pause, "Replay");
+        p.btnSetting = Btn(pause, "Setting");
+        p.btnHome = Btn(pause, "Home");
+        p.btnLeaderboard = Btn(pause, "Leaderboard");
+        return pause;
     }
 
     /// <summary>A screen shown with "menu_show" and hidden with "menu_hide", with a material to tween.</summary>
@@ -362,11 +378,14 @@ public partial class SceneBuilder
         return go;
     }
 
+    /// <summary>A named button with an image; like the game's buttons, it plays the click sound (ButtonSound).</summary>
     static Button Btn(GameObject parent, string name)
     {
         GameObject go = Ui(parent, name);
         go.AddComponent<Image>();
-        return go.AddComponent<Button>();
+        Button button = go.AddComponent<Button>();
+        go.AddComponent<ButtonSound>();
+        return button;
     }
 
     static TextMeshProUGUI Tmp(GameObject parent, string name)

@@ -153,7 +153,8 @@ public class QuestController : SingletonBehaviour<QuestController>
     {
         if (RewardCoinsOnBoard() == 0)
         {
-            StartNewQuest();
+            // Next frame, so the clear that collected the last coin does not count for the new quest.
+            Invoke("StartNewQuest", 0f);
         }
     }
 

@@ -92,9 +92,8 @@ public class RemoteSettingsConfig : SingletonBehaviour<RemoteSettingsConfig>
         switch (remoteConfigSource)
         {
             case RemoteConfigSource.FIREBASE:
-                // This continuation can run on a worker thread. InitializeFirebase, the fetch
-                // callbacks and RemoteConfigUpdatedEvent listeners on this path may therefore run
-                // off the Unity main thread.
+                // This continuation can run on a worker thread, and so can InitializeFirebase and
+                // the fetch callbacks; RemoteConfigUpdatedEvent is handed to the main thread.
                 FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task =>
                 {
                     dependencyStatus = task.Result;
@@ -223,7 +222,8 @@ public class RemoteSettingsConfig : SingletonBehaviour<RemoteSettingsConfig>
     }
 
     /// <summary>
-    /// Raises RemoteConfigUpdatedEvent after all values are read, just as the Unity path does.
+    /// Raises RemoteConfigUpdatedEvent after all values are read, just as the Unity path does, on
+    /// the main thread, since its listeners use the engine.
     /// </summary>
     private void FirebaseRemoteSettingsUpdated()
     {
@@ -254,7 +254,7 @@ public class RemoteSettingsConfig : SingletonBehaviour<RemoteSettingsConfig>
         FANEnable = FirebaseRemoteConfig.GetValue("fan_enable").BooleanValue;
         UnityAdsEnable = FirebaseRemoteConfig.GetValue("unity_ads_enable").BooleanValue;
         
-        EventManager.Instance.TriggerEvent(new RemoteConfigUpdatedEvent());
+        UnityThreadHelper.Dispatcher.Dispatch(() => EventManager.Instance.TriggerEvent(new RemoteConfigUpdatedEvent()));
     }
 
     /// <summary>

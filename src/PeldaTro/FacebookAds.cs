@@ -54,8 +54,8 @@ namespace PeldaTro
                 case AdType.Native:
                     return false;
                 case AdType.Interstitial:
-                    // The interstitial object is static and the loaded flag is per instance, so
-                    // both must be set for the ad to be shown.
+                    // Both the interstitial object and its loaded flag must be set for the ad to
+                    // be shown.
                     return interstitialAd != null && isInterstitalLoaded;
                 default:
                     return rewardedVideoAd != null && isRewardVideoLoaded;
@@ -71,11 +71,11 @@ namespace PeldaTro
                 return;
             }
 
-            // Each load replaces the static rewarded ad without disposing the previous one. The
+            // Each load replaces this clone's rewarded ad without disposing the previous one. The
             // loaded flag is cleared first so the old ad cannot be shown while the new one loads.
             RewardedVideoAd rewardedVideoAd = new RewardedVideoAd(id);
             isRewardVideoLoaded = false;
-            FacebookAds.rewardedVideoAd = rewardedVideoAd;
+            this.rewardedVideoAd = rewardedVideoAd;
             rewardedVideoAd.Register(gameObject);
             // The network callbacks may arrive off the main thread, so every game event is
             // forwarded through the dispatcher rather than invoked directly.
@@ -167,17 +167,17 @@ namespace PeldaTro
             _placementIds.TryGetValue(adPlacement, out id);
             // A show without a loaded ad is reported to the game as a failed load rather than
             // ignored.
-            if (FacebookAds.rewardedVideoAd == null || TextUtil.Empty(id) || !isRewardVideoLoaded)
+            if (this.rewardedVideoAd == null || TextUtil.Empty(id) || !isRewardVideoLoaded)
             {
                 // OnAdFailedToLoad is not null-checked here, unlike the other failure paths.
                 UnityThreadHelper.Dispatcher.Dispatch(() => { OnAdFailedToLoad(AdNetwork.FAN, adPlacement); });
                 return;
             }
 
-            FacebookAds.rewardedVideoAd.Show();
+            this.rewardedVideoAd.Show();
         }
 
-        private static RewardedVideoAd rewardedVideoAd;
+        private RewardedVideoAd rewardedVideoAd;
         private bool isRewardVideoLoaded;
 
         protected override void LoadInterstitial(AdPlacement adPlacement)
@@ -189,11 +189,11 @@ namespace PeldaTro
                 return;
             }
 
-            // As with rewarded video, the static interstitial is replaced on every load and the
+            // As with rewarded video, the interstitial is replaced on every load and the
             // loaded flag is reset before the new request.
             InterstitialAd interstitialAd = new InterstitialAd(id);
             isInterstitalLoaded = false;
-            FacebookAds.interstitialAd = interstitialAd;
+            this.interstitialAd = interstitialAd;
 
             interstitialAd.Register(gameObject);
             //  set delegates for any callbacks you want to receive.
@@ -263,10 +263,10 @@ namespace PeldaTro
         }
 
         /// <summary>
-        /// The ad objects are static, so every FacebookAds instance shares one rewarded ad, one
-        /// interstitial and one banner.
+        /// Each clone keeps its own ads, so an old clone destroyed after a reload disposes only
+        /// the ads it loaded.
         /// </summary>
-        private static InterstitialAd interstitialAd;
+        private InterstitialAd interstitialAd;
         private bool isInterstitalLoaded;
 
         protected override void LoadBanner(AdPlacement adPlacement)
@@ -281,8 +281,8 @@ namespace PeldaTro
             // Create a banner's ad view.
             AdView adView = new AdView(id, AdSize.BANNER_HEIGHT_50);
             // The banner view is stored before registration so the load callback can show it
-            // through the static field.
-            FacebookAds.bannerView = adView;
+            // through the field.
+            this.bannerView = adView;
 
             adView.Register(gameObject);
             // Set delegates to get notified on changes or when the user interacts with the ad.
@@ -364,7 +364,7 @@ namespace PeldaTro
             bannerView.Show(position);
         }
 
-        private static AdView bannerView;
+        private AdView bannerView;
 
         /// <summary>
         /// Native ads are not served by this network. Load and show both report a failed load
@@ -387,8 +387,7 @@ namespace PeldaTro
         }
 
         /// <summary>
-        /// Disposes the shared static ads when this component is destroyed, but the static
-        /// references are not cleared afterwards.
+        /// Disposes this clone's ads when it is destroyed.
         /// </summary>
         protected void OnDestroy()
         {

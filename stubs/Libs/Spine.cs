@@ -12,6 +12,7 @@ namespace Spine
 {
     public class TrackEntry
     {
+        internal string animationName;
         internal bool loop;
         internal float trackTime;
         internal bool completed;
@@ -21,6 +22,12 @@ namespace Spine
         internal void RaiseComplete()
         {
             Complete?.Invoke(this);
+        }
+
+        // Reads as the name of the animation it plays.
+        public override string ToString()
+        {
+            return animationName;
         }
     }
 
@@ -49,10 +56,16 @@ namespace Spine
         // Replaces what the track was playing; the new animation starts from its beginning.
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            var entry = new TrackEntry { loop = loop };
+            var entry = new TrackEntry { animationName = animationName, loop = loop };
             tracks[trackIndex] = entry;
             if (!playing.Contains(this)) playing.Add(this);
             return entry;
+        }
+
+        // Reads as the names of the animations on its tracks (a test sees which toast plays).
+        public override string ToString()
+        {
+            return string.Join(", ", tracks.Values);
         }
 
         private static void UpdateAll()

@@ -1,11 +1,14 @@
 // Stand-in for the Firebase Unity SDK: Firebase (FirebaseApp, DependencyStatus), Firebase.Analytics
 // (each event goes to the "analytics" log channel with its parameters) and Firebase.RemoteConfig
 // (the legacy static FirebaseRemoteConfig API; the fetch reads the remote config file of
-// Stubs.RemoteConfigFile, and GetValue serves activated values, then defaults).
+// Stubs.RemoteConfigFile, and GetValue serves activated values, then defaults; the activated set
+// is kept on the device, as the SDK keeps it, in the data folder's firebase_activated.json).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Stubs;
 using UnityEngine;
 
@@ -141,20 +144,30 @@ namespace Firebase.RemoteConfig
 
     /// <summary>
     /// FetchAsync reads the remote config file into a fetched set; ActivateFetched makes it the
-    /// active set. GetValue looks in the active set, then in the defaults.
+    /// active set and stores it, so a later launch starts with it. GetValue looks in the active
+    /// set, then in the defaults.
     /// </summary>
     public static class FirebaseRemoteConfig
     {
         private static readonly Dictionary<string, string> defaults = new Dictionary<string, string>();
-        private static Dictionary<string, string> active = new Dictionary<string, string>();
+        private static Dictionary<string, string> activeSet;
         private static Dictionary<string, string> fetched;
+
+        private static string ActivePath => Path.Combine(Application.persistentDataPath, "firebase_activated.json");
+
+        /// <summary>
+        /// The set activated last, in this launch or an earlier one (empty before the first).
+        /// </summary>
+        private static Dictionary<string, string> active => activeSet ?? (activeSet = File.Exists(ActivePath)
+            ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(ActivePath))
+            : new Dictionary<string, string>());
 
         static FirebaseRemoteConfig()
         {
             EngineHost.OnReset += () =>
             {
                 defaults.Clear();
-                active = new Dictionary<string, string>();
+                activeSet = null;
                 fetched = null;
                 Info = new ConfigInfo { LastFetchStatus = LastFetchStatus.Pending };
             };
@@ -201,8 +214,9 @@ namespace Firebase.RemoteConfig
                 return false;
             }
 
-            active = fetched;
+            activeSet = fetched;
             fetched = null;
+            File.WriteAllText(ActivePath, JsonConvert.SerializeObject(activeSet));
             StubLog.Add("remoteconfig", "firebase activated " + active.Count + " keys");
             return true;
         }

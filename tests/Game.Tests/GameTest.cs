@@ -34,6 +34,9 @@ public abstract class GameTest : System.IDisposable
     {
         Assert.Empty(EngineHost.Exceptions);
         EngineHost.Reset();
+        StubLog.Lines.Clear();
+        Screen.width = 1080;
+        Screen.height = 1920;
         Directory.Delete(Data, true);
     }
 }

@@ -1,0 +1,312 @@
+#pragma warning disable SYSLIB0011 // BinaryFormatter: the game's own save format
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using Game2258;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Shared steps for the board tests (and others): placing pieces, and writing the game's own board save.</summary>
+static class Board
+{
+    /// <summary>Drags tray piece `slot` to the first place (top left first) where all its cells are empty; the screen after, or null.</summary>
+    public static string PlaceAnywhere(GameHost host, int slot)
+    {
+        BlockController piece = GameHost.Tray().First(p => GameHost.Slot(p) == slot);
+        (int, int)? at = Spot(piece, cells => true);
+        return at == null ? null : host.Run($"drag {slot} {at.Value.Item1} {at.Value.Item2}");
+    }
+
+    /// <summary>
+    /// Drags a tray piece (left slot first) to the first free place: with row set, one that
+    /// covers a cell of that row; otherwise one that completes no line. False when there is none.
+    /// </summary>
+    public static bool Place(GameHost host, int row = -1)
+    {
+        string[] board = GameHost.Board().TrimEnd('\n').Split('\n');
+        foreach (BlockController piece in GameHost.Tray())
+        {
+            (int, int)? at = Spot(piece, cells =>
+            {
+                bool Filled(int i, int j) => board[i][j] != '.' || cells.Contains((i, j));
+                return row >= 0 ? cells.Any(x => x.Item1 == row)
+                    : cells.All(x => Enumerable.Range(0, 10).Any(j => !Filled(x.Item1, j)) && Enumerable.Range(0, 10).Any(i => !Filled(i, x.Item2)));
+            });
+            if (at != null)
+            {
+                host.Run($"drag {GameHost.Slot(piece)} {at.Value.Item1} {at.Value.Item2}");
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>The first anchor (row, col) where the piece's cells are all on empty cells and pass the check.</summary>
+    static (int, int)? Spot(BlockController piece, Func<List<(int, int)>, bool> ok)
+    {
+        string[] board = GameHost.Board().TrimEnd('\n').Split('\n');
+        Vector2[] p = piece.SinglieBlocksPositions;
+        for (int r = 0; r < 10; r++)
+        {
+            for (int c = 0; c < 10; c++)
+            {
+                var cells = p.Select(q => (r + (int)(q.y - p[0].y), c + (int)(q.x - p[0].x))).ToList();
+                if (cells.All(x => x.Item1 >= 0 && x.Item2 >= 0 && x.Item1 < 10 && x.Item2 < 10 && board[x.Item1][x.Item2] == '.') && ok(cells))
+                {
+                    return (r, c);
+                }
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Writes the board save a round starts from (GameState_v2.data, or the Survival one), as
+    /// MapManager writes it: rows top to bottom, '#' a block, '$' a coin worth 5, 'H' a help
+    /// piece (the 5x5 bomb), a digit a bomb with that timer; then the tray pieces, left to right.
+    /// Reads the cells' positions from the running game; the next Play click or start reads it.
+    /// </summary>
+    public static void Save(string data, bool classic, string[] rows, params BlockType[] tray)
+    {
+        var states = new List<GameState.BlockState>();
+        for (int r = 0; r < rows.Length; r++)
+        {
+            for (int c = 0; c < 10; c++)
+            {
+                Vector2 at = MapManager.Instance.GridTransforms[r, c].position;
+                char ch = rows[r][c];
+                if (ch == '#') states.Add(new GameState.BlockState(BlockType.Single, at, 1 + (r + c) % 8));
+                else if (ch == '$') states.Add(new GameState.BlockState(BlockType.COIN, at, 2, 5));
+                else if (ch == 'H') states.Add(new GameState.BlockState(BlockType.HELP1, at, 0));
+                else if (char.IsDigit(ch)) states.Add(new GameState.BlockState(BlockType.BOMB, at, 0, ch - '0'));
+            }
+        }
+        for (int i = 0; i < tray.Length; i++)
+        {
+            states.Add(new GameState.BlockState(tray[i], MapManager.Instance.GetNewBlockPosition(MapManager.Instance.normalBlocksOffset, 1, i), 1 + i));
+        }
+        using FileStream file = File.Create(Path.Combine(data, classic ? "GameState_v2.data" : "GameStateSurvival_v2.data"));
+        new BinaryFormatter().Serialize(file, new GameState { gameIsFinish = false, blockStates = states.ToArray() });
+    }
+
+    public static int Gold => PlayerPrefs.GetInt("GOLD_KEY");
+}
+
+public class BoardTests : GameTest
+{
+    static readonly string[] Empty = Enumerable.Repeat("..........", 10).ToArray();
+
+    /// <summary>A round of Classic from a saved board (the player already past the tutorial).</summary>
+    void StartClassic(string[] rows, params BlockType[] tray)
+    {
+        StartReturning();
+        Board.Save(Data, true, rows, tray);
+        Host.Run("click PlayClassic");
+    }
+
+    static int Count(char c) => GameHost.Board().Count(x => x == c);
+
+    [Fact]
+    public void DraggedPieceLandsOnTheBoardAndOneThatDoesNotFitGoesBackToItsSlot()
+    {
+        StartClassic(Empty, BlockType.TypeFour, BlockType.TypeFive, BlockType.TypeOne);
+
+        Host.Run("drag 0 0 0");
+        Assert.StartsWith("##........\n##........\n", GameHost.Board());
+        Assert.All(new[] { (0, 0), (0, 1), (1, 0), (1, 1) }, x =>
+            Assert.NotNull(MapManager.Instance.GridTransforms[x.Item1, x.Item2].GetComponentInChildren<SingleBlockController>()));
+        Assert.Equal(new[] { 1, 2 }, GameHost.Tray().Select(GameHost.Slot));
+        Assert.Equal(4UL, ScoreManager.Instance.Score);
+
+        // Onto a filled cell, then half off the board: back to its slot each time.
+        BlockController three = GameHost.Tray()[0];
+        Assert.Contains("does not fit", Host.Run("drag 1 1 1"));
+        Assert.Contains("does not fit", Host.Run("drag 1 5 8"));
+        Assert.Equal(three.originPosition, three.transform.position);
+        Assert.Equal(4, Count('#'));
+        Assert.Equal(4UL, ScoreManager.Instance.Score);
+    }
+
+    [Fact]
+    public void FullRowAndColumnClearTogetherAndScoreACombo()
+    {
+        string[] rows = Enumerable.Repeat(".........#", 10).ToArray();
+        rows[0] = "#########.";
+        StartClassic(rows, BlockType.TypeOne, BlockType.TypeTwo);
+
+        string screen = Host.Run("drag 0 0 9");
+        // Two lines: 2*10 + 5 bonus, and the placed cell's point.
+        Assert.Contains("ScoreText=COMBO X2 +26", screen);
+        Assert.Equal(26UL, ScoreManager.Instance.Score);
+        Assert.Equal("26", PlayerPrefs.GetString("CURRENT_SCORE"));
+        Assert.Equal(0, Count('#'));
+    }
+
+    [Fact]
+    public void TheThirdPlacedPieceBringsThreeNewOnes()
+    {
+        StartReturning();
+        Host.Run("click PlayClassic");
+        List<BlockController> first = GameHost.Tray();
+        Assert.Equal(3, first.Count);
+
+        Assert.True(Board.Place(Host));
+        Assert.True(Board.Place(Host));
+        Assert.Single(GameHost.Tray());
+        Assert.True(Board.Place(Host));
+
+        List<BlockController> next = GameHost.Tray();
+        Assert.Equal(new[] { 0, 1, 2 }, next.Select(GameHost.Slot));
+        Assert.Equal(3, next.Select(p => p.OriginSprite).Distinct().Count());
+        // Each piece is a clone of its prefab with its own cells.
+        Assert.All(next, p => Assert.All(p.GetComponentsInChildren<SingleBlockController>(), cell => Assert.Same(p.transform, cell.transform.parent)));
+        Assert.All(next, p => Assert.Equal(p.SinglieBlocksPositions.Length, MapManager.Instance.GetBlockPrefab(p.Type).transform.childCount));
+    }
+
+    [Fact]
+    public void WhenNoPieceFitsClassicOffersReviveAndDecliningEndsTheRound()
+    {
+        // Single holes only: after the one-cell piece, neither other piece fits anywhere.
+        string[] rows = Enumerable.Range(0, 10).Select(r => new string(Enumerable.Range(0, 10).Select(c => (r + c) % 2 == 0 ? '.' : '#').ToArray())).ToArray();
+        StartClassic(rows, BlockType.TypeOne, BlockType.TypeTwo, BlockType.TypeTWENTY_TWO);
+
+        Assert.Contains("dialogs: ReviveDialog", Host.Run("drag 0 0 0"));
+        Assert.Equal(0, PlayerPrefs.GetInt("game_over"));
+
+        Host.Run("click NoThanks");
+        Host.Step(4);
+        Assert.StartsWith("screen: Gameplay+GameOver", Host.Show());
+        Assert.Equal(1, PlayerPrefs.GetInt("game_over"));
+        Assert.Equal("0", PlayerPrefs.GetString("CURRENT_SCORE"));
+        Assert.True(GameState.GetInstance().gameIsFinish);
+        Assert.True(Logged("GAME_OVER"));
+    }
+
+    [Fact]
+    public void CoinDropsAfterSomePlacementsAndPaysWhenItsLineClears()
+    {
+        StartReturning();
+        Host.Run("click PlayClassic");
+        for (int i = 0; i < 10 && Count('$') == 0; i++)
+        {
+            Assert.True(Board.Place(Host));
+        }
+        Coin coin = MapManager.Instance.GridTransforms.Cast<Transform>().Select(t => t.GetComponentInChildren<Coin>()).Single(c => c);
+        int value = coin.CoinValue, row = (int)MapManager.Instance.GetIndexesByPos(coin.transform.position).y;
+        Assert.InRange(value, 1, 3);
+        Assert.Equal(0, Board.Gold);
+
+        for (int i = 0; i < 10 && Count('$') > 0; i++)
+        {
+            Assert.True(Board.Place(Host, row) || Board.Place(Host));
+        }
+        Assert.Equal(0, Count('$'));
+        Assert.Equal(value, Board.Gold);
+    }
+
+    [Fact]
+    public void HelpPieceDropsAfterManyClearedBlocksAndIsCollected()
+    {
+        // One cell clears nine rows: 90 blocks, past the drop count (60 to 90).
+        string[] rows = Enumerable.Repeat("##########", 10).ToArray();
+        rows[8] = "#########.";
+        rows[9] = "..........";
+        StartClassic(rows, BlockType.TypeOne, BlockType.TypeTwo);
+        int helps = HelpsManager.Instance.currentHelps.Count;
+        int saved = PlayerPrefs.GetString("HELPS_INDEX").Length;
+
+        Host.Run("drag 0 8 9");
+        Assert.Equal(helps + 1, HelpsManager.Instance.currentHelps.Count);
+        Assert.True(PlayerPrefs.GetString("HELPS_INDEX").Length > saved);
+        Assert.Equal(Empty, GameHost.Board().TrimEnd('\n').Split('\n'));
+    }
+
+    [Fact]
+    public void SurvivalBombDropsCountsDownPerPlacementAndEndsTheRoundAtZero()
+    {
+        StartReturning();
+        Host.Run("click PlaySurvival");
+        for (int i = 0; i < 7; i++)
+        {
+            Assert.True(Board.Place(Host));
+        }
+        Assert.DoesNotContain('4', GameHost.Board());
+        Assert.True(Board.Place(Host));
+        Assert.Equal(1, Count('4'));
+
+        Assert.True(Board.Place(Host));
+        Assert.Equal(1, Count('3'));
+        Assert.True(Board.Place(Host));
+        Assert.True(Board.Place(Host));
+        Assert.Equal(1, Count('1'));
+        Assert.True(Board.Place(Host));
+        Host.Step(4);
+        // Survival has no revive.
+        string screen = Host.Show();
+        Assert.StartsWith("screen: Gameplay+GameOver", screen);
+        Assert.DoesNotContain("ReviveDialog", screen);
+        Assert.Equal(1, PlayerPrefs.GetInt("first_game_overSurvival"));
+        Assert.True(GameState.GetInstance().gameIsFinish);
+    }
+
+    [Fact]
+    public void BoardAndScoreAreSavedAfterEachPlacementAndRestoredOnTheNextStart()
+    {
+        StartReturning();
+        Host.Run("click PlayClassic");
+        Assert.True(Board.Place(Host));
+        Assert.True(Board.Place(Host));
+        string board = GameHost.Board();
+        var tray = GameHost.Tray().Select(p => (GameHost.Slot(p), p.Type, string.Join(" ", p.SinglieBlocksPositions))).ToList();
+        ulong score = ScoreManager.Instance.Score;
+        Assert.True(File.Exists(Path.Combine(Data, "GameState_v2.data")));
+        Assert.False(GameState.GetInstance().gameIsFinish);
+
+        // The app is killed (no quit); the next start resumes the round, the score from PlayerPrefs.
+        Start();
+        Host.Run("click PlayClassic");
+        Assert.Equal(board, GameHost.Board());
+        Assert.Equal(tray, GameHost.Tray().Select(p => (GameHost.Slot(p), p.Type, string.Join(" ", p.SinglieBlocksPositions))));
+        Assert.Equal(score, ScoreManager.Instance.Score);
+    }
+
+    /// <summary>Writes the old save's types under their old names (GameState, GameState+BlockState).</summary>
+    class OldNames : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName) => null;
+
+        public override void BindToName(Type type, out string assemblyName, out string typeName)
+        {
+            assemblyName = type.Assembly.FullName;
+            typeName = type.FullName.Replace("OldGameState", "GameState");
+        }
+    }
+
+    [Fact]
+    public void AnOldFormatSaveIsConvertedAndRestored()
+    {
+        StartReturning();
+        Transform[,] grid = MapManager.Instance.GridTransforms;
+        OldGameState.BlockState At(int r, int c, BlockType type) =>
+            new OldGameState.BlockState { type = (int)type, positionX = grid[r, c].position.x, positionY = grid[r, c].position.y, spriteType = 3 };
+        OldGameState.BlockState coin = At(2, 3, BlockType.COIN);
+        coin.coinValue = 7;
+        var old = new OldGameState { gameIsFinish = false, blockStates = new[] { At(0, 0, BlockType.Single), At(0, 1, BlockType.Single), coin } };
+        string oldPath = Path.Combine(Data, "GameState.data");
+        using (FileStream file = File.Create(oldPath))
+        {
+            new BinaryFormatter { Binder = new OldNames() }.Serialize(file, old);
+        }
+
+        Start();
+        Host.Run("click PlayClassic");
+        Assert.StartsWith("##........\n..........\n...$......\n", GameHost.Board());
+        Assert.Equal(7, MapManager.Instance.GridTransforms[2, 3].GetComponentInChildren<Coin>().CoinValue);
+        Assert.Equal(3, GameHost.Tray().Count);
+        Assert.False(File.Exists(oldPath));
+        Assert.True(File.Exists(Path.Combine(Data, "GameState_v2.data")));
+    }
+}

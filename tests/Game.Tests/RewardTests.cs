@@ -1,0 +1,344 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Game2258;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+
+// Rewards and helps: the four helps, revive, gold, gift box, lucky wheel, double coin, toasts.
+public class RewardTests : GameTest
+{
+    // Every cell filled but the diagonal: no line is full, a dot fits anywhere empty.
+    static readonly string[] Diagonal = Pattern((r, c) => c != r);
+
+    // Every other cell empty, none side by side but at 0,0-0,2: one two-cell bar fits, at 0,0,
+    // and then no bar does.
+    static readonly string[] Stuck = Pattern((r, c) => (r + c) % 2 == 1 && (r, c) != (0, 1));
+
+    static readonly BlockType[] Dots = { BlockType.TypeOne, BlockType.TypeOne, BlockType.TypeOne };
+    static readonly BlockType[] Bars = { BlockType.TypeTwo, BlockType.TypeTwo, BlockType.TypeTwo };
+
+    static string[] Pattern(System.Func<int, int, bool> filled) => Enumerable.Range(0, 10)
+        .Select(r => new string(Enumerable.Range(0, 10).Select(c => filled(r, c) ? '#' : '.').ToArray())).ToArray();
+
+    /// <summary>
+    /// Writes the game's own save of the Classic round under way as this board (rows top to
+    /// bottom, '#' a block, '$' a coin worth 5) and tray, then the next launch resumes it.
+    /// </summary>
+    string Relaunch(string[] rows, params BlockType[] tray)
+    {
+        Transform[,] grid = MapManager.Instance.GridTransforms;
+        var states = new List<GameState.BlockState>();
+        for (int r = 0; r < rows.Length; r++)
+            for (int c = 0; c < rows[r].Length; c++)
+                if (rows[r][c] != '.')
+                    states.Add(new GameState.BlockState(rows[r][c] == '$' ? BlockType.COIN : BlockType.Single, grid[r, c].position, 1, 5));
+        for (int i = 0; i < tray.Length; i++)
+            states.Add(new GameState.BlockState(tray[i], new Vector2(MapManager.Instance.normalBlocksOffset.x + 3 * i, 0), 1));
+        GameState.GetInstance().SetState(new GameState { gameIsFinish = false, blockStates = states.ToArray() });
+        MapManager.Instance.SaveGameState();
+        Start();
+        return Host.Run("click PlayClassic");
+    }
+
+    /// <summary>A returning player with this gold resumes a Classic round on this board.</summary>
+    string Resume(int gold, string[] rows, params BlockType[] tray)
+    {
+        StartReturning(gold);
+        Host.Run("click PlayClassic");
+        return Relaunch(rows, tray);
+    }
+
+    static string[] Rows() => GameHost.Board().TrimEnd('\n').Split('\n');
+
+    bool Over() => Host.Show().Split('\n')[0].Contains("GameOver");
+
+    int TimerSeconds()
+    {
+        Match m = Regex.Match(Host.Show(), "Minutes=(\\d+)  Seconds=(\\d+)");
+        return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value);
+    }
+
+    static int Gold() => PlayerPrefs.GetInt("GOLD_KEY");
+
+    [Fact]
+    public void Help1ClearsThe5x5AroundTheReleasedCellAndIsPaidThen()
+    {
+        Resume(1000, Diagonal, Dots);
+        Assert.Contains("HelpText=Destroys 5x5 blocks", Host.Run("click HELPS1"));
+        Assert.Equal(HELPS.HELPS1, HelpsManager.Instance.CurrentHelp);
+        Assert.Equal(1000, Gold());
+
+        string screen = Host.Run("touch 5 2");
+        Assert.Contains("Gold=700", screen);
+        Assert.Contains("HELP_BOMB_APPLY", screen);
+        string[] rows = Rows();
+        Assert.Equal("#.########", rows[1]);
+        Assert.Equal(".....#####", rows[3]);
+        Assert.Equal(".....##.##", rows[7]);
+        Assert.Equal("########.#", rows[8]);
+        Assert.Equal(700, Gold());
+        Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
+    }
+
+    [Fact]
+    public void MissilesClearTheTouchedRowThenTheTouchedColumn()
+    {
+        Resume(1000, Diagonal, Dots);
+        Assert.Contains("HelpText=Destroys a line", Host.Run("click HELPS2"));
+        Assert.Contains("HELP_MISSLE_ROW_APPLY", Host.Run("touch 2 7"));
+        Assert.Equal("..........", Rows()[2]);
+        Assert.Equal(800, Gold());
+
+        Assert.Contains("HelpText=Destroys a column", Host.Run("click HELPS3"));
+        Assert.Contains("HELP_MISSLE_COLUMN_APPLY", Host.Run("touch 6 4"));
+        string[] rows = Rows();
+        Assert.All(rows, row => Assert.Equal('.', row[4]));
+        Assert.Equal("#.##.#####", rows[1]);
+        Assert.Equal(600, Gold());
+    }
+
+    [Fact]
+    public void Help4ShufflesTheTrayAfterOk()
+    {
+        Resume(1000, Diagonal, BlockType.TypeTwo, BlockType.TypeTwo, BlockType.TypeTwo);
+        string screen = Host.Run("click HELPS4");
+        Assert.Contains("HelpText=Shuffle new tiles", screen);
+        Assert.Contains("HelpOK", screen);
+        Host.Run("touch 5 5"); // the board is not a target for this help
+        Assert.Equal(1000, Gold());
+
+        Assert.Contains("HELP_CHANGE_APPLY", Host.Run("click HelpOK"));
+        List<BlockController> tray = GameHost.Tray();
+        Assert.Equal(3, tray.Count);
+        Assert.Equal(BlockType.TypeOne, tray[0].Type);
+        Assert.Equal(900, Gold());
+    }
+
+    [Fact]
+    public void CloseCostsNothingAndAnUnaffordableHelpOffersFreeGold()
+    {
+        Resume(250, Diagonal, Dots);
+        Host.Run("click HELPS2");
+        Host.Run("click HelpClose");
+        Host.Step(1);
+        Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
+        Host.Run("touch 2 7");
+        Assert.Equal(Diagonal, Rows());
+        Assert.Equal(250, Gold());
+
+        string screen = Host.Run("click HELPS1");
+        Assert.Contains("BottomMonoActionDialog", screen);
+        Assert.Contains("Watch a short video for 300 gold free", screen);
+        Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
+        Host.Run("click Later");
+        Assert.Equal(250, Gold());
+    }
+
+    [Fact]
+    public void HelpInfoPopupOpensAndTheBackKeyClosesTheOpenDialog()
+    {
+        StartReturning();
+        Host.Run("click PlayClassic");
+        Assert.Contains("HelpInfoPopup", Host.Run("click HelpInfo"));
+        Assert.DoesNotContain("HelpInfoPopup", Host.Run("click InfoClose"));
+        Host.Run("click HelpInfo");
+        Assert.DoesNotContain("HelpInfoPopup", Host.Run("back"));
+        Assert.StartsWith("screen: Gameplay", Host.Show());
+    }
+
+    [Fact]
+    public void ReviveByAnAffordableItem()
+    {
+        Resume(250, Stuck, Bars);
+        string screen = Host.Run("drag 0 0 0");
+        Assert.Contains("No moves left. Use support items to Continue?", screen);
+        Assert.Contains("ReviveDialog", Host.Run("click ReviveHELPS1")); // 300: too dear
+
+        screen = Host.Run("click ReviveHELPS2");
+        Assert.Contains("REVIVE_BY_ITEM_APPLY", screen);
+        Assert.DoesNotContain("ReviveDialog", screen);
+        Assert.Contains("HelpText=Destroys a line", screen);
+        Host.Run("click HelpClose"); // a revive can't be called off
+        Assert.Equal(HELPS.HELPS2, HelpsManager.Instance.CurrentHelp);
+
+        Host.Run("touch 4 0");
+        Assert.Equal("..........", Rows()[4]);
+        Assert.Equal(50, Gold());
+        Host.Step(4);
+        Assert.StartsWith("screen: Gameplay  dialogs: MenuChatHeadLuckyWheel\n", Host.Show()); // play goes on
+    }
+
+    [Fact]
+    public void ReviveByVideoIsAFreeBombAndOfferedOnceAGame()
+    {
+        Resume(0, Stuck, Bars);
+        string screen = Host.Run("drag 0 0 0");
+        Assert.Contains("Do you want to continue by watch a short video?", screen);
+        Assert.Equal(1, PlayerPrefs.GetInt("isShowReviveDialog"));
+
+        screen = Host.Run("click ReviveAds");
+        Assert.Contains("ads: unity finished revive", screen);
+        Assert.Contains("HelpText=Destroys 5x5 blocks", screen);
+        Host.Run("touch 5 5");
+        Assert.Equal("#.#.....#.", Rows()[5]);
+        Assert.Equal(0, Gold());
+
+        // Stuck again in the same game: no second offer, the game is over.
+        Relaunch(Stuck, Bars);
+        Assert.DoesNotContain("ReviveDialog", Host.Run("drag 0 0 0"));
+        Host.Step(3);
+        Assert.True(Over());
+    }
+
+    [Theory]
+    [InlineData("click NoThanks")]
+    [InlineData("back")]
+    [InlineData("click ReviveAds")] // the video is skipped
+    public void DecliningTheReviveEndsTheGame(string command)
+    {
+        Resume(0, Stuck, Bars);
+        Assert.Contains("ReviveDialog", Host.Run("drag 0 0 0"));
+        Advertisement.NextResult = ShowResult.Skipped;
+        Assert.DoesNotContain("ReviveDialog", Host.Run(command));
+        Host.Step(3);
+        Assert.True(Over());
+        Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
+    }
+
+    [Fact]
+    public void FreeGoldByVideoUpToTheDailyLimit()
+    {
+        StartReturning();
+        Host.Run("click PlayClassic");
+        for (int i = 1; i <= 5; i++)
+        {
+            Assert.Contains("Watch a short video for 300 gold free", Host.Run("click MoreGold"));
+            string screen = Host.Run("click Watch");
+            Assert.Contains("PopupReward: Reward=+300 gold", screen);
+            Assert.Contains("Gold=" + 300 * i, screen);
+            if (i < 5) Host.Run("click Close");
+        }
+        Host.Step(6); // the reward popup goes by itself
+        Assert.DoesNotContain("PopupReward", Host.Show());
+        Assert.Equal(5, PlayerPrefs.GetInt("FREE_GOLD_ADS_COUNTER"));
+
+        Assert.Contains("Out of service! Please come back later!", Host.Run("click MoreGold"));
+        Assert.Equal(1500, Gold());
+    }
+
+    [Fact]
+    public void GiftBoxComesAfter120SecondsAndPaysFreeGoldThenGoldByVideo()
+    {
+        Resume(0, Diagonal, Dots);
+        Host.Step(119);
+        Assert.Null(Host.FindButton("Gift"));
+        Assert.Contains("GIFT_BOX_SHOW", Host.Run("wait 8")); // flown in
+        Host.Run("click Gift");
+        string screen = Host.Run("wait 1");
+        Assert.Contains("Reward=+200 gold", screen);
+        Assert.Contains("GIFT_BOX_FREE_GOLD", screen);
+        Assert.Equal(200, Gold());
+
+        Host.Step(360); // the next box: 180 + 60 s, then 120 s as for the first
+        Host.Run("click Gift");
+        screen = Host.Run("wait 1");
+        Assert.Contains("Reward=+500 gold", screen);
+        Assert.Contains("GIFT_BOX_GOLD_REWARDED", screen);
+        Assert.Equal(700, Gold());
+    }
+
+    [Fact]
+    public void LuckyWheelLandsOnThePredictedItemsThenAtRandom()
+    {
+        StartReturning();
+        Assert.Contains("WheelTurn=TURN: 3", Host.Run("click LuckyWheel"));
+        Assert.Contains("WheelTurn=TURN: 2", Host.Run("click Spin"));
+        Assert.Contains("MenuLuckyWheel", Host.Run("back")); // ignored while it spins
+        Assert.Contains("Reward=+200 gold", Host.Run("wait 5"));
+        Assert.Equal(200, Gold());
+        Assert.Contains("WheelGold=200", Host.Run("click Close"));
+
+        Host.Run("click Spin");
+        Assert.Contains("Reward=+1 turn", Host.Run("wait 5"));
+        Assert.Equal(2, PlayerPrefs.GetInt("LUCKY_WHEEL_TURN_LEFT"));
+        Host.Run("click Close");
+
+        Host.Run("click Spin");
+        Assert.Contains("Reward=X2 gold  in 30 minutes", Host.Run("wait 5"));
+        Assert.True(PersistentDataManager.Instance.GetDoubleCoinRemainingTime() > 1790);
+        Host.Run("click Close");
+
+        Host.Run("click Spin");
+        Assert.Contains("PopupReward", Host.Run("wait 5"));
+        Assert.Equal(3, PlayerPrefs.GetInt("LUCKY_WHEEL_TOTAL_GIFT_RECEIVE"));
+    }
+
+    [Fact]
+    public void LuckyWheelFromGameplayAndChatHeadSellsTurnsByVideoUpToTheDailyLimit()
+    {
+        StartReturning();
+        Host.Run("click PlayClassic");
+        Assert.Contains("MenuLuckyWheel", Host.Run("click GameWheel"));
+        Assert.DoesNotContain("MenuLuckyWheel", Host.Run("click WheelBack"));
+        Assert.Contains("MenuLuckyWheel", Host.Run("click ChatHead"));
+        for (int i = 1; i <= 3; i++)
+        {
+            Assert.Contains("Watch a short video to get 1 more turns?", Host.Run("click FreeTurn"));
+            string screen = Host.Run("click OK");
+            Assert.Contains("Reward=+1 turn", screen);
+            Assert.Contains("ChatHeadTurns=" + (3 + i), screen);
+            Host.Run("click Close");
+        }
+        Assert.Equal(3, PlayerPrefs.GetInt("LUCKY_WHEEL_REWARD_AD_COUNTER"));
+        Assert.Contains("Out of service! Please come back later!", Host.Run("click FreeTurn"));
+        Host.Run("click OK");
+        Host.Run("click WheelBack");
+        Host.Run("click ChatHead");
+        Assert.Null(Host.FindButton("FreeTurn"));
+        Assert.Equal(6, PlayerPrefs.GetInt("LUCKY_WHEEL_TURN_LEFT"));
+    }
+
+    [Fact]
+    public void DoubleCoinPaysBoardCoinsTwiceWhileTheTimerCountsDown()
+    {
+        StartReturning();
+        Host.Run("click PlayClassic");
+        PersistentDataManager.Instance.ActiveItemDoubleCoin(100); // as the wheel's x2 item does
+        var rows = new string[10];
+        System.Array.Fill(rows, "..........");
+        rows[9] = "$########.";
+        Relaunch(rows, Dots);
+        int left = TimerSeconds();
+        Assert.InRange(left, 95, 100);
+
+        Host.Run("drag 0 9 9");
+        Assert.Equal("..........", Rows()[9]);
+        Assert.Equal(10, Gold());
+        Host.Step(5);
+        Assert.InRange(left - TimerSeconds(), 6, 7); // 1.5 s of the drag, then 5 s
+    }
+
+    [Fact]
+    public void AComboIsPraisedWithAToastAndAFloatingScore()
+    {
+        var rows = new string[10];
+        System.Array.Fill(rows, "..........");
+        rows[8] = rows[9] = "#########.";
+        Resume(0, rows, BlockType.TypeThree);
+        string screen = Host.Run("drag 0 8 9");
+        Assert.Contains("ScoreText=COMBO X2 +27", screen);
+        Assert.True(Toaster.Instance.animator.gameObject.activeSelf);
+        Assert.Equal("wonderful", Toaster.Instance.animator.AnimationState.ToString());
+    }
+
+    [Fact]
+    public void SurvivalOpensWithItsToastAndButtonsClick()
+    {
+        StartReturning();
+        Assert.Contains("sound: button", Host.Run("click PlaySurvival"));
+        Assert.True(Toaster.Instance.animator.gameObject.activeSelf);
+        Assert.Equal("survival_mode", Toaster.Instance.animator.AnimationState.ToString());
+    }
+}
