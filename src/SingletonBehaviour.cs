@@ -1,32 +1,10 @@
-using UnityEngine;
-
 /// <summary>
-/// Same lookup as InstanceManager: Instance is the scene's one object of type T, found on first
-/// use (inactive objects included), looked up again once it is destroyed, never created. Subclasses
-/// hide Awake or Start, so Instance does not rely on either.
+/// A scene singleton found like InstanceManager's (inactive objects included, looked up again once
+/// destroyed, never created); its subclasses override Start.
 /// </summary>
-public class SingletonBehaviour<T> : MonoBehaviour where T : MonoBehaviour
+public class SingletonBehaviour<T> : InstanceManager<T> where T : UnityEngine.MonoBehaviour
 {
-    private static T instance;
-
-    public static T Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                T[] found = FindObjectsOfType<T>(true);
-                instance = found.Length > 0 ? found[0] : null;
-            }
-            return instance;
-        }
-    }
-
     protected virtual void Start()
     {
-        if (instance == null)
-        {
-            instance = this as T;
-        }
     }
 }
