@@ -30,12 +30,7 @@ public class DroppingManager : InstanceManager<DroppingManager>
     public GameObject[] helpItemPrefabs;
 
     /// <summary>A help item drops once this many cells (random in x..y) were cleared. Zero turns it off.</summary>
-    public Vector2 blockNumberToDropHelp = new Vector2(60, 90);
-
-    public Vector2 CurrentBlockNumberToDropHelp
-    {
-        get { return blockNumberToDropHelp; }
-    }
+    public Vector2 CurrentBlockNumberToDropHelp = new Vector2(60, 90);
 
     public int GetCoinValue()
     {

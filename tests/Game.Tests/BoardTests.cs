@@ -9,96 +9,8 @@ using Game2258;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Shared steps for the board tests (and others): placing pieces, and writing the game's own board save.</summary>
-static class Board
-{
-    /// <summary>Drags tray piece `slot` to the first place (top left first) where all its cells are empty; the screen after, or null.</summary>
-    public static string PlaceAnywhere(GameHost host, int slot)
-    {
-        BlockController piece = GameHost.Tray().First(p => GameHost.Slot(p) == slot);
-        (int, int)? at = Spot(piece, cells => true);
-        return at == null ? null : host.Run($"drag {slot} {at.Value.Item1} {at.Value.Item2}");
-    }
-
-    /// <summary>
-    /// Drags a tray piece (left slot first) to the first free place: with row set, one that
-    /// covers a cell of that row; otherwise one that completes no line. False when there is none.
-    /// </summary>
-    public static bool Place(GameHost host, int row = -1)
-    {
-        string[] board = GameHost.Board().TrimEnd('\n').Split('\n');
-        foreach (BlockController piece in GameHost.Tray())
-        {
-            (int, int)? at = Spot(piece, cells =>
-            {
-                bool Filled(int i, int j) => board[i][j] != '.' || cells.Contains((i, j));
-                return row >= 0 ? cells.Any(x => x.Item1 == row)
-                    : cells.All(x => Enumerable.Range(0, 10).Any(j => !Filled(x.Item1, j)) && Enumerable.Range(0, 10).Any(i => !Filled(i, x.Item2)));
-            });
-            if (at != null)
-            {
-                host.Run($"drag {GameHost.Slot(piece)} {at.Value.Item1} {at.Value.Item2}");
-                return true;
-            }
-        }
-        return false;
-    }
-
-    /// <summary>The first anchor (row, col) where the piece's cells are all on empty cells and pass the check.</summary>
-    static (int, int)? Spot(BlockController piece, Func<List<(int, int)>, bool> ok)
-    {
-        string[] board = GameHost.Board().TrimEnd('\n').Split('\n');
-        Vector2[] p = piece.SinglieBlocksPositions;
-        for (int r = 0; r < 10; r++)
-        {
-            for (int c = 0; c < 10; c++)
-            {
-                var cells = p.Select(q => (r + (int)(q.y - p[0].y), c + (int)(q.x - p[0].x))).ToList();
-                if (cells.All(x => x.Item1 >= 0 && x.Item2 >= 0 && x.Item1 < 10 && x.Item2 < 10 && board[x.Item1][x.Item2] == '.') && ok(cells))
-                {
-                    return (r, c);
-                }
-            }
-        }
-        return null;
-    }
-
-    /// <summary>
-    /// Writes the board save a round starts from (GameState_v2.data, or the Survival one), as
-    /// MapManager writes it: rows top to bottom, '#' a block, '$' a coin worth 5, 'H' a help
-    /// piece (the 5x5 bomb), a digit a bomb with that timer; then the tray pieces, left to right.
-    /// Reads the cells' positions from the running game; the next Play click or start reads it.
-    /// </summary>
-    public static void Save(string data, bool classic, string[] rows, params BlockType[] tray)
-    {
-        var states = new List<GameState.BlockState>();
-        for (int r = 0; r < rows.Length; r++)
-        {
-            for (int c = 0; c < 10; c++)
-            {
-                Vector2 at = MapManager.Instance.GridTransforms[r, c].position;
-                char ch = rows[r][c];
-                if (ch == '#') states.Add(new GameState.BlockState(BlockType.Single, at, 1 + (r + c) % 8));
-                else if (ch == '$') states.Add(new GameState.BlockState(BlockType.COIN, at, 2, 5));
-                else if (ch == 'H') states.Add(new GameState.BlockState(BlockType.HELP1, at, 0));
-                else if (char.IsDigit(ch)) states.Add(new GameState.BlockState(BlockType.BOMB, at, 0, ch - '0'));
-            }
-        }
-        for (int i = 0; i < tray.Length; i++)
-        {
-            states.Add(new GameState.BlockState(tray[i], MapManager.Instance.GetNewBlockPosition(MapManager.Instance.normalBlocksOffset, 1, i), 1 + i));
-        }
-        using FileStream file = File.Create(Path.Combine(data, classic ? "GameState_v2.data" : "GameStateSurvival_v2.data"));
-        new BinaryFormatter().Serialize(file, new GameState { gameIsFinish = false, blockStates = states.ToArray() });
-    }
-
-    public static int Gold => PlayerPrefs.GetInt("GOLD_KEY");
-}
-
 public class BoardTests : GameTest
 {
-    static readonly string[] Empty = Enumerable.Repeat("..........", 10).ToArray();
-
     /// <summary>A round of Classic from a saved board (the player already past the tutorial).</summary>
     void StartClassic(string[] rows, params BlockType[] tray)
     {
@@ -112,7 +24,7 @@ public class BoardTests : GameTest
     [Fact]
     public void DraggedPieceLandsOnTheBoardAndOneThatDoesNotFitGoesBackToItsSlot()
     {
-        StartClassic(Empty, BlockType.TypeFour, BlockType.TypeFive, BlockType.TypeOne);
+        StartClassic(Board.Empty, BlockType.TypeFour, BlockType.TypeFive, BlockType.TypeOne);
 
         Host.Run("drag 0 0 0");
         Assert.StartsWith("##........\n##........\n", GameHost.Board());
@@ -170,7 +82,7 @@ public class BoardTests : GameTest
     public void WhenNoPieceFitsClassicOffersReviveAndDecliningEndsTheRound()
     {
         // Single holes only: after the one-cell piece, neither other piece fits anywhere.
-        string[] rows = Enumerable.Range(0, 10).Select(r => new string(Enumerable.Range(0, 10).Select(c => (r + c) % 2 == 0 ? '.' : '#').ToArray())).ToArray();
+        string[] rows = Board.Pattern((r, c) => (r + c) % 2 == 1);
         StartClassic(rows, BlockType.TypeOne, BlockType.TypeTwo, BlockType.TypeTWENTY_TWO);
 
         Assert.Contains("dialogs: ReviveDialog", Host.Run("drag 0 0 0"));
@@ -221,7 +133,7 @@ public class BoardTests : GameTest
         Host.Run("drag 0 8 9");
         Assert.Equal(helps + 1, HelpsManager.Instance.currentHelps.Count);
         Assert.True(PlayerPrefs.GetString("HELPS_INDEX").Length > saved);
-        Assert.Equal(Empty, GameHost.Board().TrimEnd('\n').Split('\n'));
+        Assert.Equal(Board.Empty, Board.Rows());
     }
 
     [Fact]

@@ -10,34 +10,19 @@ using Xunit;
 public class RewardTests : GameTest
 {
     // Every cell filled but the diagonal: no line is full, a dot fits anywhere empty.
-    static readonly string[] Diagonal = Pattern((r, c) => c != r);
+    static readonly string[] Diagonal = Board.Pattern((r, c) => c != r);
 
     // Every other cell empty, none side by side but at 0,0-0,2: one two-cell bar fits, at 0,0,
     // and then no bar does.
-    static readonly string[] Stuck = Pattern((r, c) => (r + c) % 2 == 1 && (r, c) != (0, 1));
+    static readonly string[] Stuck = Board.Pattern((r, c) => (r + c) % 2 == 1 && (r, c) != (0, 1));
 
     static readonly BlockType[] Dots = { BlockType.TypeOne, BlockType.TypeOne, BlockType.TypeOne };
     static readonly BlockType[] Bars = { BlockType.TypeTwo, BlockType.TypeTwo, BlockType.TypeTwo };
 
-    static string[] Pattern(System.Func<int, int, bool> filled) => Enumerable.Range(0, 10)
-        .Select(r => new string(Enumerable.Range(0, 10).Select(c => filled(r, c) ? '#' : '.').ToArray())).ToArray();
-
-    /// <summary>
-    /// Writes the game's own save of the Classic round under way as this board (rows top to
-    /// bottom, '#' a block, '$' a coin worth 5) and tray, then the next launch resumes it.
-    /// </summary>
+    /// <summary>Writes the game's own save of a Classic round as this board and tray (see Board.Save), then the next launch resumes it.</summary>
     string Relaunch(string[] rows, params BlockType[] tray)
     {
-        Transform[,] grid = MapManager.Instance.GridTransforms;
-        var states = new List<GameState.BlockState>();
-        for (int r = 0; r < rows.Length; r++)
-            for (int c = 0; c < rows[r].Length; c++)
-                if (rows[r][c] != '.')
-                    states.Add(new GameState.BlockState(rows[r][c] == '$' ? BlockType.COIN : BlockType.Single, grid[r, c].position, 1, 5));
-        for (int i = 0; i < tray.Length; i++)
-            states.Add(new GameState.BlockState(tray[i], new Vector2(MapManager.Instance.normalBlocksOffset.x + 3 * i, 0), 1));
-        GameState.GetInstance().SetState(new GameState { gameIsFinish = false, blockStates = states.ToArray() });
-        MapManager.Instance.SaveGameState();
+        Board.Save(Data, true, rows, tray);
         Start();
         return Host.Run("click PlayClassic");
     }
@@ -50,8 +35,6 @@ public class RewardTests : GameTest
         return Relaunch(rows, tray);
     }
 
-    static string[] Rows() => GameHost.Board().TrimEnd('\n').Split('\n');
-
     bool Over() => Host.Show().Split('\n')[0].Contains("GameOver");
 
     int TimerSeconds()
@@ -60,25 +43,23 @@ public class RewardTests : GameTest
         return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value);
     }
 
-    static int Gold() => PlayerPrefs.GetInt("GOLD_KEY");
-
     [Fact]
     public void Help1ClearsThe5x5AroundTheReleasedCellAndIsPaidThen()
     {
         Resume(1000, Diagonal, Dots);
         Assert.Contains("HelpText=Destroys 5x5 blocks", Host.Run("click HELPS1"));
         Assert.Equal(HELPS.HELPS1, HelpsManager.Instance.CurrentHelp);
-        Assert.Equal(1000, Gold());
+        Assert.Equal(1000, Board.Gold);
 
         string screen = Host.Run("touch 5 2");
         Assert.Contains("Gold=700", screen);
         Assert.Contains("HELP_BOMB_APPLY", screen);
-        string[] rows = Rows();
+        string[] rows = Board.Rows();
         Assert.Equal("#.########", rows[1]);
         Assert.Equal(".....#####", rows[3]);
         Assert.Equal(".....##.##", rows[7]);
         Assert.Equal("########.#", rows[8]);
-        Assert.Equal(700, Gold());
+        Assert.Equal(700, Board.Gold);
         Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
     }
 
@@ -88,15 +69,15 @@ public class RewardTests : GameTest
         Resume(1000, Diagonal, Dots);
         Assert.Contains("HelpText=Destroys a line", Host.Run("click HELPS2"));
         Assert.Contains("HELP_MISSLE_ROW_APPLY", Host.Run("touch 2 7"));
-        Assert.Equal("..........", Rows()[2]);
-        Assert.Equal(800, Gold());
+        Assert.Equal("..........", Board.Rows()[2]);
+        Assert.Equal(800, Board.Gold);
 
         Assert.Contains("HelpText=Destroys a column", Host.Run("click HELPS3"));
         Assert.Contains("HELP_MISSLE_COLUMN_APPLY", Host.Run("touch 6 4"));
-        string[] rows = Rows();
+        string[] rows = Board.Rows();
         Assert.All(rows, row => Assert.Equal('.', row[4]));
         Assert.Equal("#.##.#####", rows[1]);
-        Assert.Equal(600, Gold());
+        Assert.Equal(600, Board.Gold);
     }
 
     [Fact]
@@ -107,13 +88,13 @@ public class RewardTests : GameTest
         Assert.Contains("HelpText=Shuffle new tiles", screen);
         Assert.Contains("HelpOK", screen);
         Host.Run("touch 5 5"); // the board is not a target for this help
-        Assert.Equal(1000, Gold());
+        Assert.Equal(1000, Board.Gold);
 
         Assert.Contains("HELP_CHANGE_APPLY", Host.Run("click HelpOK"));
         List<BlockController> tray = GameHost.Tray();
         Assert.Equal(3, tray.Count);
         Assert.Equal(BlockType.TypeOne, tray[0].Type);
-        Assert.Equal(900, Gold());
+        Assert.Equal(900, Board.Gold);
     }
 
     [Fact]
@@ -125,15 +106,15 @@ public class RewardTests : GameTest
         Host.Step(1);
         Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
         Host.Run("touch 2 7");
-        Assert.Equal(Diagonal, Rows());
-        Assert.Equal(250, Gold());
+        Assert.Equal(Diagonal, Board.Rows());
+        Assert.Equal(250, Board.Gold);
 
         string screen = Host.Run("click HELPS1");
         Assert.Contains("BottomMonoActionDialog", screen);
         Assert.Contains("Watch a short video for 300 gold free", screen);
         Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
         Host.Run("click Later");
-        Assert.Equal(250, Gold());
+        Assert.Equal(250, Board.Gold);
     }
 
     [Fact]
@@ -164,8 +145,8 @@ public class RewardTests : GameTest
         Assert.Equal(HELPS.HELPS2, HelpsManager.Instance.CurrentHelp);
 
         Host.Run("touch 4 0");
-        Assert.Equal("..........", Rows()[4]);
-        Assert.Equal(50, Gold());
+        Assert.Equal("..........", Board.Rows()[4]);
+        Assert.Equal(50, Board.Gold);
         Host.Step(4);
         Assert.StartsWith("screen: Gameplay  dialogs: MenuChatHeadLuckyWheel\n", Host.Show()); // play goes on
     }
@@ -182,8 +163,8 @@ public class RewardTests : GameTest
         Assert.Contains("ads: unity finished revive", screen);
         Assert.Contains("HelpText=Destroys 5x5 blocks", screen);
         Host.Run("touch 5 5");
-        Assert.Equal("#.#.....#.", Rows()[5]);
-        Assert.Equal(0, Gold());
+        Assert.Equal("#.#.....#.", Board.Rows()[5]);
+        Assert.Equal(0, Board.Gold);
 
         // Stuck again in the same game: no second offer, the game is over.
         Relaunch(Stuck, Bars);
@@ -225,7 +206,7 @@ public class RewardTests : GameTest
         Assert.Equal(5, PlayerPrefs.GetInt("FREE_GOLD_ADS_COUNTER"));
 
         Assert.Contains("Out of service! Please come back later!", Host.Run("click MoreGold"));
-        Assert.Equal(1500, Gold());
+        Assert.Equal(1500, Board.Gold);
     }
 
     [Fact]
@@ -239,14 +220,14 @@ public class RewardTests : GameTest
         string screen = Host.Run("wait 1");
         Assert.Contains("Reward=+200 gold", screen);
         Assert.Contains("GIFT_BOX_FREE_GOLD", screen);
-        Assert.Equal(200, Gold());
+        Assert.Equal(200, Board.Gold);
 
         Host.Step(360); // the next box: 180 + 60 s, then 120 s as for the first
         Host.Run("click Gift");
         screen = Host.Run("wait 1");
         Assert.Contains("Reward=+500 gold", screen);
         Assert.Contains("GIFT_BOX_GOLD_REWARDED", screen);
-        Assert.Equal(700, Gold());
+        Assert.Equal(700, Board.Gold);
     }
 
     [Fact]
@@ -257,7 +238,7 @@ public class RewardTests : GameTest
         Assert.Contains("WheelTurn=TURN: 2", Host.Run("click Spin"));
         Assert.Contains("MenuLuckyWheel", Host.Run("back")); // ignored while it spins
         Assert.Contains("Reward=+200 gold", Host.Run("wait 5"));
-        Assert.Equal(200, Gold());
+        Assert.Equal(200, Board.Gold);
         Assert.Contains("WheelGold=200", Host.Run("click Close"));
 
         Host.Run("click Spin");
@@ -306,16 +287,15 @@ public class RewardTests : GameTest
         StartReturning();
         Host.Run("click PlayClassic");
         PersistentDataManager.Instance.ActiveItemDoubleCoin(100); // as the wheel's x2 item does
-        var rows = new string[10];
-        System.Array.Fill(rows, "..........");
+        string[] rows = Board.Empty;
         rows[9] = "$########.";
         Relaunch(rows, Dots);
         int left = TimerSeconds();
         Assert.InRange(left, 95, 100);
 
         Host.Run("drag 0 9 9");
-        Assert.Equal("..........", Rows()[9]);
-        Assert.Equal(10, Gold());
+        Assert.Equal("..........", Board.Rows()[9]);
+        Assert.Equal(10, Board.Gold);
         Host.Step(5);
         Assert.InRange(left - TimerSeconds(), 6, 7); // 1.5 s of the drag, then 5 s
     }
@@ -323,8 +303,7 @@ public class RewardTests : GameTest
     [Fact]
     public void AComboIsPraisedWithAToastAndAFloatingScore()
     {
-        var rows = new string[10];
-        System.Array.Fill(rows, "..........");
+        string[] rows = Board.Empty;
         rows[8] = rows[9] = "#########.";
         Resume(0, rows, BlockType.TypeThree);
         string screen = Host.Run("drag 0 8 9");

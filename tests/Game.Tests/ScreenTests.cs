@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Game2258;
-using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,9 +8,6 @@ using Xunit;
 /// <summary>The screens: launch, tutorial, menu, settings, pause, game over, themes, screen fitting.</summary>
 public class ScreenTests : GameTest
 {
-    // The stand-ins' log is process-wide; each test reads only its own lines.
-    public ScreenTests() { StubLog.Lines.Clear(); }
-
     /// <summary>Counts how often its object is switched on (as a particle effect that plays on enable).</summary>
     class EnableProbe : MonoBehaviour
     {
@@ -212,8 +208,7 @@ public class ScreenTests : GameTest
     {
         string image = Path.Combine(Data, "promo.png");
         File.WriteAllBytes(image, new byte[] { 1, 2, 3 });
-        File.WriteAllText(Path.Combine(Data, "remote_config.json"),
-            "{ \"ads_banner_image\": \"" + new Uri(image).AbsoluteUri + "\", \"ads_banner_link\": \"https://example.com/promo\" }");
+        RemoteConfig("{ 'ads_banner_image': '" + new Uri(image).AbsoluteUri + "', 'ads_banner_link': 'https://example.com/promo' }");
         StartReturning();
         Host.Run("click PlayClassic");
         Host.Run("click Pause");

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using Game2258;
 using PeldaTro;
@@ -19,34 +18,15 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class ServiceTests : GameTest
 {
-    // The stand-in log is shared by every test of the run: only this test's lines count.
-    int mark = StubLog.Lines.Count;
-
-    bool Since(string text)
-    {
-        lock (StubLog.Lines) return StubLog.Lines.Skip(mark).Any(l => l.Contains(text));
-    }
-
-    void Mark() => mark = StubLog.Lines.Count;
-
-    void RemoteConfig(string json) => File.WriteAllText(Path.Combine(Data, "remote_config.json"), json.Replace('\'', '"'));
-
     /// <summary>The game's board save with every cell filled and a 2x2 piece in the tray.</summary>
-    void SaveFullBoard(bool classic)
-    {
-        var states = MapManager.Instance.GridTransforms.Cast<Transform>()
-            .Select(cell => new GameState.BlockState(BlockType.Single, cell.position, 1)).ToList();
-        states.Add(new GameState.BlockState(BlockType.TypeFour, MapManager.Instance.GetNewBlockPosition(MapManager.Instance.normalBlocksOffset, 1, 0), 2));
-        using FileStream file = File.Create(Path.Combine(Data, classic ? "GameState_v2.data" : "GameStateSurvival_v2.data"));
-        new BinaryFormatter().Serialize(file, new GameState { gameIsFinish = false, blockStates = states.ToArray() });
-    }
+    void SaveFullBoard(bool classic) => Board.Save(Data, classic, Board.Pattern((r, c) => true), BlockType.TypeFour);
 
     /// <summary>A launch with the scene's remote config source set to Firebase, run until its fetch is in.</summary>
     void StartWithFirebase()
     {
         Mark();
         Host = new GameHost(Data, 1, RemoteConfigSource.FIREBASE);
-        for (int i = 0; i < 300 && !Since("firebase activated"); i++) Thread.Sleep(10);
+        for (int i = 0; i < 300 && !Logged("firebase activated"); i++) Thread.Sleep(10);
         Host.Step(0.2f);
     }
 
@@ -59,10 +39,10 @@ public class ServiceTests : GameTest
         InstanceManager<Config>.Instance.showBottomBanner = true;
         Assert.Equal(150, RemoteSettingsConfig.RevivePrice);
         Assert.True(RemoteSettingsConfig.FANEnable);
-        Assert.True(Since("ads: fan load interstitial")); // the game-over ad preloaded, through FAN
+        Assert.True(Logged("ads: fan load interstitial")); // the game-over ad preloaded, through FAN
 
         Host.Run("click PlayClassic");
-        Assert.False(Since("banner")); // turned off remotely
+        Assert.False(Logged("banner")); // turned off remotely
         Assert.Contains("Watch a short video for 400 gold free", Host.Run("click MoreGold"));
         Assert.Contains("Gold=400", Host.Run("click Watch"));
         Host.Run("click Close");
@@ -78,14 +58,14 @@ public class ServiceTests : GameTest
         RemoteConfig("{'revive_price':150,'new_high_score_show_ads':true,'game_over_show_ads':true,'priority_ad_network':'FAN','fan_enable':true}");
         StartWithFirebase();
         Assert.Equal(100, RemoteSettingsConfig.RevivePrice); // fetched now, activated after being read
-        Assert.False(Since("ads: fan"));
+        Assert.False(Logged("ads: fan"));
         Host.Run("quit");
 
         StartWithFirebase();
         Assert.Equal(150, RemoteSettingsConfig.RevivePrice);
         Assert.True(RemoteSettingsConfig.NewHighScoreAdsShow); // a key only the Firebase path reads
-        Assert.True(Since("ads: fan load interstitial")); // the listener acted
-        Assert.False(Since("remoteconfig: unity"));
+        Assert.True(Logged("ads: fan load interstitial")); // the listener acted
+        Assert.False(Logged("remoteconfig: unity"));
     }
 
     [Fact]
@@ -107,7 +87,7 @@ public class ServiceTests : GameTest
         Host.Run("click GameWheel");
 
         List<string> events;
-        lock (StubLog.Lines) events = StubLog.Lines.Skip(mark).Where(l => l.StartsWith("analytics: ")).Select(l => l.Substring(11)).ToList();
+        lock (StubLog.Lines) events = StubLog.Lines.Where(l => l.StartsWith("analytics: ")).Select(l => l.Substring(11)).ToList();
         Assert.Equal(new[]
         {
             "TUT_START", "PLAY_TUT_STEP_1", "PLAY_TUT_STEP_2", "TUT_COMPLETE",
@@ -125,21 +105,21 @@ public class ServiceTests : GameTest
         RemoteConfig("{'priority_ad_network':'Admob','admob_enable':true}");
         StartReturning();
         InstanceManager<Config>.Instance.showBottomBanner = true; // the scene's choice
-        Assert.False(Since("banner"));
+        Assert.False(Logged("banner"));
 
         Host.Run("click PlayClassic");
-        Assert.True(Since("ads: admob show banner YOUR_BOTTOMBANNER_AD_UNIT_ID Bottom"));
+        Assert.True(Logged("ads: admob show banner YOUR_BOTTOMBANNER_AD_UNIT_ID Bottom"));
         Mark();
         Host.Run("click Pause");
-        Assert.True(Since("ads: admob hide banner"));
+        Assert.True(Logged("ads: admob hide banner"));
         Mark();
         Host.Run("click Back");
-        Assert.True(Since("ads: admob show banner"));
+        Assert.True(Logged("ads: admob show banner"));
         Host.Run("click Pause");
         Mark();
         Host.Run("click Home");
-        Assert.True(Since("ads: admob hide banner"));
-        Assert.False(Since("show banner"));
+        Assert.True(Logged("ads: admob hide banner"));
+        Assert.False(Logged("show banner"));
     }
 
     [Fact]
@@ -159,7 +139,7 @@ public class ServiceTests : GameTest
             Host.Run("click PlaySurvival");
             Host.Step(6);
             Assert.Contains("GameOver: Score=0", Host.Show());
-            Assert.Equal(count % 2 == 0, Since("ads: fan completed interstitial YOUR_FAN_INTERSTITIAL_PLACEMENT_ID"));
+            Assert.Equal(count % 2 == 0, Logged("ads: fan completed interstitial YOUR_FAN_INTERSTITIAL_PLACEMENT_ID"));
             Assert.Equal(count + 1, PlayerPrefs.GetInt("game_over"));
             Host.Run("click Home");
         }
@@ -176,16 +156,16 @@ public class ServiceTests : GameTest
             Host.Run("pause");
             Host.Run("resume");
         }
-        Assert.False(Since("ads: unity show"));
+        Assert.False(Logged("ads: unity show"));
 
         StartReturning();
         Host.Run("pause");
         Host.Run("resume");
-        Assert.False(Since("ads: unity show"));
+        Assert.False(Logged("ads: unity show"));
         Host.Run("pause");
-        Assert.True(Since("ads: unity finished gameOver")); // AppResume plays the game-over unit
+        Assert.True(Logged("ads: unity finished gameOver")); // AppResume plays the game-over unit
         Host.Run("resume");
-        Assert.False(Since("ads: fan"));
+        Assert.False(Logged("ads: fan"));
     }
 
     [Fact]
@@ -196,7 +176,7 @@ public class ServiceTests : GameTest
         Host.Run("click MoreGold");
         Advertisement.NextResult = ShowResult.Skipped;
         string screen = Host.Run("click Watch");
-        Assert.True(Since("ads: unity skipped moreGold"));
+        Assert.True(Logged("ads: unity skipped moreGold"));
         Assert.Contains("Gold=0", screen);
         Assert.DoesNotContain("PopupReward", screen);
         Assert.Equal(0, PlayerPrefs.GetInt("FREE_GOLD_ADS_COUNTER"));
@@ -205,7 +185,7 @@ public class ServiceTests : GameTest
         Host.Run("click FreeTurn");
         Advertisement.NextResult = ShowResult.Skipped;
         screen = Host.Run("click OK");
-        Assert.True(Since("ads: unity skipped luckyWheel"));
+        Assert.True(Logged("ads: unity skipped luckyWheel"));
         Assert.Contains("WheelTurn=TURN: 3", screen);
         Assert.Equal(0, PlayerPrefs.GetInt("LUCKY_WHEEL_REWARD_AD_COUNTER"));
     }
@@ -247,7 +227,7 @@ public class ServiceTests : GameTest
     public void LaunchCancelsLocalNotificationsOneToThree()
     {
         StartReturning();
-        Assert.True(Since("notification: cancel 1") && Since("notification: cancel 2") && Since("notification: cancel 3"));
+        Assert.True(Logged("notification: cancel 1") && Logged("notification: cancel 2") && Logged("notification: cancel 3"));
     }
 
     [Fact]
