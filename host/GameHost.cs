@@ -171,7 +171,7 @@ public class GameHost
     static Transform Cell(int row, int col)
     {
         Transform[,] grid = MapManager.Instance.GridTransforms;
-        return grid != null && row >= 0 && col >= 0 && row < grid.GetLength(0) && col < grid.GetLength(1) ? grid[row, col] : null;
+        return grid != null ? AbstractBlock.CellAt(grid, new Vector2(col, row)) : null;
     }
 
     /// <summary>The pieces waiting in the tray (MapManager's current blocks).</summary>

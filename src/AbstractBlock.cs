@@ -18,8 +18,6 @@ public abstract class AbstractBlock : MonoBehaviour
 
     protected bool _isDestroy;
 
-    Transform _transform;
-
     /// <summary>A cell whose block is destroyed counts as free for a new piece.</summary>
     public bool IsDestroy
     {
@@ -28,14 +26,7 @@ public abstract class AbstractBlock : MonoBehaviour
 
     public Transform Transform
     {
-        get
-        {
-            if (!_transform)
-            {
-                _transform = transform;
-            }
-            return _transform;
-        }
+        get { return transform; }
     }
 
     /// <summary>World position; saved in BlockState and mapped back to a cell on load.</summary>
@@ -44,9 +35,9 @@ public abstract class AbstractBlock : MonoBehaviour
         get { return Transform.position; }
     }
 
+    /// <summary>Nothing to do here; Bomb extends it (base.Awake()).</summary>
     protected virtual void Awake()
     {
-        _transform = transform;
     }
 
     /// <summary>
@@ -64,18 +55,25 @@ public abstract class AbstractBlock : MonoBehaviour
     /// </summary>
     public void SetNewPosition(Transform[,] grid)
     {
-        Vector2 index = InstanceManager<MapManager>.Instance.GetIndexesByPos(Transform.position);
-        int row = (int)index.y;
-        int column = (int)index.x;
-        if (row < 0 || column < 0 || row >= grid.GetLength(0) || column >= grid.GetLength(1) || grid[row, column] == null)
+        Transform cell = CellAt(grid, InstanceManager<MapManager>.Instance.GetIndexesByPos(Transform.position));
+        if (cell == null)
         {
             return;
         }
 
-        Transform.SetParent(grid[row, column]);
+        Transform.SetParent(cell);
         Transform.localPosition = Vector3.zero;
         Transform.localRotation = Quaternion.identity;
         Transform.localScale = Vector3.one;
+    }
+
+    /// <summary>The grid cell at index (column, row), or null off the grid or on an excluded cell.</summary>
+    public static Transform CellAt(Transform[,] grid, Vector2 index)
+    {
+        int row = (int)index.y;
+        int column = (int)index.x;
+        bool onGrid = row >= 0 && column >= 0 && row < grid.GetLength(0) && column < grid.GetLength(1);
+        return onGrid ? grid[row, column] : null;
     }
 
     /// <summary>Called when its row or column clears or a help hits the cell.</summary>

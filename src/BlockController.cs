@@ -342,15 +342,14 @@ public class BlockController : MonoBehaviour
         foreach (Vector2 offset in SinglieBlocksPositions)
         {
             Vector2 target = anchor + offset;
-            int row = (int)target.y;
-            int column = (int)target.x;
-            if (row < 0 || column < 0 || row >= grid.GetLength(0) || column >= grid.GetLength(1) || grid[row, column] == null)
+            Transform cell = AbstractBlock.CellAt(grid, target);
+            if (cell == null)
             {
                 return null;
             }
-            if (grid[row, column].childCount > 0)
+            if (cell.childCount > 0)
             {
-                AbstractBlock block = grid[row, column].GetComponentInChildren<AbstractBlock>();
+                AbstractBlock block = cell.GetComponentInChildren<AbstractBlock>();
                 if (!block || !block.IsDestroy)
                 {
                     return null;
@@ -385,7 +384,6 @@ public class BlockController : MonoBehaviour
         {
             Transform slot = grid[(int)target.y, (int)target.x];
             GameObject shadow = InstanceManager<SpawnerManager>.Instance.Instantiate(shadowManager.shadowPrefab, shadowManager.transform, slot.position);
-            shadow.transform.position = slot.position;
             SpriteRenderer spriteRenderer = shadow.GetComponent<SpriteRenderer>();
             if (spriteRenderer)
             {
@@ -425,12 +423,10 @@ public class BlockController : MonoBehaviour
         Release();
 
         MapManager map = InstanceManager<MapManager>.Instance;
-        BlockManager blockManager = InstanceManager<BlockManager>.Instance;
-        List<SingleBlockController> cells = Cells;
-        for (int i = 0; i < targets.Count; i++)
+        GameObject square = InstanceManager<BlockManager>.Instance.Square;
+        foreach (Vector2 target in targets)
         {
-            Transform slot = map.GridTransforms[(int)targets[i].y, (int)targets[i].x];
-            GameObject square = blockManager && blockManager.Square ? blockManager.Square : cells[i].gameObject;
+            Transform slot = map.GridTransforms[(int)target.y, (int)target.x];
             SingleBlockController single = Instantiate(square, slot.position, Quaternion.identity).GetComponent<SingleBlockController>();
             single.Sprite = originSprite;
             single.OriginSprite = originSprite;

@@ -59,24 +59,14 @@ public abstract class Dialog : MonoBehaviour
 }
 
 /// <summary>
-/// A dialog kept in the scene and shown on demand. Instance is found like InstanceManager's
-/// (inactive objects included, looked up again once destroyed, never created).
+/// A dialog kept in the scene and shown on demand. Instance is InstanceManager's lookup (inactive
+/// objects included, looked up again once destroyed, never created).
 /// </summary>
 public class Dialog<T> : Dialog where T : Dialog<T>
 {
-    private static T instance;
-
     public static T Instance
     {
-        get
-        {
-            if (instance == null)
-            {
-                T[] found = FindObjectsOfType<T>(true);
-                instance = found.Length > 0 ? found[0] : null;
-            }
-            return instance;
-        }
+        get { return InstanceManager<T>.Instance; }
     }
 
     public static void Open()
@@ -89,11 +79,10 @@ public class Dialog<T> : Dialog where T : Dialog<T>
         Instance.SetOpen(false);
     }
 
+    /// <summary>
+    /// Nothing to do here; subclasses extend it (base.Awake()).
+    /// </summary>
     protected virtual void Awake()
     {
-        if (instance == null)
-        {
-            instance = (T)this;
-        }
     }
 }

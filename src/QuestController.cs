@@ -35,7 +35,7 @@ public class QuestController : SingletonBehaviour<QuestController>
         if (RewardCoinsOnBoard() > 0)
         {
             currentQuest = null;
-            ShowQuestPanel(false);
+            InstanceManager<GamePlaySceenHandler>.Instance.ShowQuestPanel(false);
             return;
         }
         StartNewQuest();
@@ -84,11 +84,8 @@ public class QuestController : SingletonBehaviour<QuestController>
         currentQuest = new QuestBase(type, subType, target, reward);
 
         GamePlaySceenHandler screen = InstanceManager<GamePlaySceenHandler>.Instance;
-        if (screen)
-        {
-            screen.StartQuest(currentQuest.Infor);
-            screen.UpdateQuestReward(reward);
-        }
+        screen.StartQuest(currentQuest.Infor);
+        screen.UpdateQuestReward(reward);
     }
 
     void OnCheckGrid(OnCheckGrid eventParam)
@@ -109,11 +106,7 @@ public class QuestController : SingletonBehaviour<QuestController>
 
     void UpdateProgress()
     {
-        GamePlaySceenHandler screen = InstanceManager<GamePlaySceenHandler>.Instance;
-        if (screen)
-        {
-            screen.UpdateQuestProgress(currentQuest.Infor);
-        }
+        InstanceManager<GamePlaySceenHandler>.Instance.UpdateQuestProgress(currentQuest.Infor);
         if (currentQuest.IsCompleted)
         {
             CompleteQuest();
@@ -126,16 +119,9 @@ public class QuestController : SingletonBehaviour<QuestController>
         QuestBase quest = currentQuest;
         currentQuest = null;
 
-        GamePlaySceenHandler screen = InstanceManager<GamePlaySceenHandler>.Instance;
-        if (screen)
-        {
-            screen.CompletedQuest(quest.Infor);
-        }
+        InstanceManager<GamePlaySceenHandler>.Instance.CompletedQuest(quest.Infor);
         EventManager.Instance.TriggerEvent(new OnQuestCompleted());
-        if (Toaster.Instance)
-        {
-            Toaster.Instance.Play(ToastType.QUEST_CLEARED);
-        }
+        Toaster.Instance.Play(ToastType.QUEST_CLEARED);
 
         int coins;
         InstanceManager<MapManager>.Instance.CreateQuestRewardCoins(quest.Infor.reward, OnRewardCoinDestroy, out coins);
@@ -146,7 +132,7 @@ public class QuestController : SingletonBehaviour<QuestController>
             StartNewQuest();
             return;
         }
-        ShowQuestPanel(false);
+        InstanceManager<GamePlaySceenHandler>.Instance.ShowQuestPanel(false);
     }
 
     void OnRewardCoinDestroy()
@@ -178,14 +164,5 @@ public class QuestController : SingletonBehaviour<QuestController>
             }
         }
         return count;
-    }
-
-    void ShowQuestPanel(bool show)
-    {
-        GamePlaySceenHandler screen = InstanceManager<GamePlaySceenHandler>.Instance;
-        if (screen)
-        {
-            screen.ShowQuestPanel(show);
-        }
     }
 }

@@ -23,7 +23,7 @@ namespace DG.Tweening
         OutElastic
     }
 
-    public abstract class Tween
+    public class Tweener
     {
         internal object target;
         internal float duration;
@@ -37,6 +37,7 @@ namespace DG.Tweening
         internal Func<Action<float>> begin;
         private Action<float> apply;
 
+        // At the end the value is the end value (every ease gives 1 there), then OnComplete runs once.
         internal void Advance(float dt)
         {
             if (delay > 0f)
@@ -50,15 +51,7 @@ namespace DG.Tweening
             elapsed += dt;
             float p = duration > 0f ? Math.Min(1f, elapsed / duration) : 1f;
             apply(Evaluate(ease, p));
-            if (p >= 1f) Complete();
-        }
-
-        // Jumps to the end value, then calls OnComplete once.
-        internal void Complete()
-        {
-            if (killed) return;
-            if (apply == null) apply = begin();
-            apply(1f);
+            if (p < 1f) return;
             killed = true;
             onComplete?.Invoke();
         }
@@ -81,13 +74,9 @@ namespace DG.Tweening
         }
     }
 
-    public class Tweener : Tween
-    {
-    }
-
     public static class DOTween
     {
-        private static readonly List<Tween> tweens = new List<Tween>();
+        private static readonly List<Tweener> tweens = new List<Tweener>();
 
         static DOTween()
         {
@@ -97,16 +86,31 @@ namespace DG.Tweening
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            return Add(null, duration, () =>
+            return To(null, getter, setter, endValue, duration);
+        }
+
+        public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
+        {
+            return To(null, () => startValue, setter, endValue, duration);
+        }
+
+        // The shared tweens of a value read at the start (after the delay), kept with their target for DOKill.
+        internal static Tweener To(object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        {
+            return Add(target, duration, () =>
             {
                 float from = getter();
                 return p => setter(from + (endValue - from) * p);
             });
         }
 
-        public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
+        internal static Tweener To(object target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
-            return Add(null, duration, () => p => setter(startValue + (endValue - startValue) * p));
+            return Add(target, duration, () =>
+            {
+                Vector3 from = getter();
+                return p => setter(from + (endValue - from) * p);
+            });
         }
 
         internal static Tweener Add(object target, float duration, Func<Action<float>> begin)
@@ -116,14 +120,13 @@ namespace DG.Tweening
             return tween;
         }
 
-        // Kills the tweens of target without OnComplete, or completes them first when complete is true.
-        internal static int Kill(object target, bool complete)
+        // Kills the tweens of target without OnComplete.
+        internal static int Kill(object target)
         {
             int count = 0;
-            foreach (var tween in tweens.ToArray())
+            foreach (var tween in tweens)
             {
                 if (tween.killed || tween.target != target) continue;
-                if (complete) tween.Complete();
                 tween.killed = true;
                 count++;
             }
@@ -173,19 +176,19 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        public static Tweener SetEase(this Tweener t, Ease ease)
         {
             t.ease = ease;
             return t;
         }
 
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        public static Tweener SetDelay(this Tweener t, float delay)
         {
             t.delay = delay;
             return t;
         }
 
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        public static Tweener OnComplete(this Tweener t, TweenCallback action)
         {
             t.onComplete = action;
             return t;
@@ -196,57 +199,37 @@ namespace DG.Tweening
     {
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            return DOTween.Add(target, duration, () =>
-            {
-                Vector3 from = target.position;
-                return p => target.position = from + (endValue - from) * p;
-            });
+            return DOTween.To(target, () => target.position, v => target.position = v, endValue, duration);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return DOTween.Add(target, duration, () =>
-            {
-                Vector3 from = target.localPosition;
-                return p => target.localPosition = from + (endValue - from) * p;
-            });
+            return DOTween.To(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return DOTween.Add(target, duration, () =>
+            return DOTween.To(target, () => target.localPosition.x, x =>
             {
-                float from = target.localPosition.x;
-                return p =>
-                {
-                    Vector3 v = target.localPosition;
-                    v.x = from + (endValue - from) * p;
-                    target.localPosition = v;
-                };
-            });
+                Vector3 v = target.localPosition;
+                v.x = x;
+                target.localPosition = v;
+            }, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return DOTween.Add(target, duration, () =>
+            return DOTween.To(target, () => target.localPosition.y, y =>
             {
-                float from = target.localPosition.y;
-                return p =>
-                {
-                    Vector3 v = target.localPosition;
-                    v.y = from + (endValue - from) * p;
-                    target.localPosition = v;
-                };
-            });
+                Vector3 v = target.localPosition;
+                v.y = y;
+                target.localPosition = v;
+            }, endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return DOTween.Add(target, duration, () =>
-            {
-                Vector3 from = target.localScale;
-                return p => target.localScale = from + (endValue - from) * p;
-            });
+            return DOTween.To(target, () => target.localScale, v => target.localScale = v, endValue, duration);
         }
 
         // Rotates the short way round on each axis (DOTween's RotateMode.Fast).
@@ -262,30 +245,22 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            return DOTween.Add(target, duration, () =>
-            {
-                float from = target.alpha;
-                return p => target.alpha = from + (endValue - from) * p;
-            });
+            return DOTween.To(target, () => target.alpha, a => target.alpha = a, endValue, duration);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return DOTween.Add(target, duration, () =>
+            return DOTween.To(target, () => target.color.a, a =>
             {
-                float from = target.color.a;
-                return p =>
-                {
-                    Color c = target.color;
-                    c.a = from + (endValue - from) * p;
-                    target.color = c;
-                };
-            });
+                Color c = target.color;
+                c.a = a;
+                target.color = c;
+            }, endValue, duration);
         }
 
-        public static int DOKill(this Component target, bool complete = false)
+        public static int DOKill(this Component target)
         {
-            return DOTween.Kill(target, complete);
+            return DOTween.Kill(target);
         }
 
         public static int DOPause(this Component target)

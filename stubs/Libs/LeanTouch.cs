@@ -1,8 +1,8 @@
 // Stand-in for Lean Touch (Carlos Wilkes, namespace Lean.Touch): turns touch (or mouse) input into
-// finger events. On each EngineHost.PreUpdate it reads UnityEngine.Input and raises OnFingerDown on the
-// first frame a finger is down, OnFingerSet on every frame it is down (the first included) and
-// OnFingerUp on the frame it is released. The static events work whether or not a LeanTouch object is
-// in the scene; one finger (index 0) is tracked, as the host only simulates one.
+// finger events. On each EngineHost.PreUpdate it reads UnityEngine.Input and raises OnFingerSet on
+// every frame a finger is down and OnFingerUp on the frame it is released. The static events work
+// whether or not a LeanTouch object is in the scene; one finger is tracked, as the host only
+// simulates one (the Input stand-in mirrors it as the mouse).
 using System;
 using UnityEngine;
 
@@ -10,18 +10,7 @@ namespace Lean.Touch
 {
     public class LeanFinger
     {
-        public int Index;
-        public Vector2 StartScreenPosition;
-        public Vector2 LastScreenPosition;
         public Vector2 ScreenPosition;
-        public bool Set;
-        public bool LastSet;
-
-        public bool Down => Set && !LastSet;
-
-        public bool Up => !Set && LastSet;
-
-        public bool IsOverGui => false;
 
         // The world point under the finger, distance in front of the camera (Camera.main when none is given).
         public Vector3 GetWorldPosition(float distance, Camera camera = null)
@@ -33,52 +22,26 @@ namespace Lean.Touch
 
     public class LeanTouch : MonoBehaviour
     {
-        public static event Action<LeanFinger> OnFingerDown;
         public static event Action<LeanFinger> OnFingerSet;
         public static event Action<LeanFinger> OnFingerUp;
 
-        private static LeanFinger finger;
+        private static readonly LeanFinger finger = new LeanFinger();
+        private static bool down;
 
         static LeanTouch()
         {
             EngineHost.PreUpdate += Poll;
-            EngineHost.OnReset += () => finger = null;
+            EngineHost.OnReset += () => down = false;
         }
 
         private static void Poll()
         {
-            bool set;
-            Vector2 position;
-            if (Input.touchCount > 0)
-            {
-                UnityEngine.Touch touch = Input.GetTouch(0);
-                position = touch.position;
-                set = touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled;
-            }
-            else
-            {
-                position = Input.mousePosition;
-                set = Input.GetMouseButton(0);
-            }
-            if (finger == null)
-            {
-                if (!set) return;
-                finger = new LeanFinger { StartScreenPosition = position, ScreenPosition = position };
-            }
-            finger.LastSet = finger.Set;
-            finger.Set = set;
-            finger.LastScreenPosition = finger.ScreenPosition;
-            finger.ScreenPosition = position;
-            if (finger.Down) OnFingerDown?.Invoke(finger);
-            if (set)
-            {
-                OnFingerSet?.Invoke(finger);
-            }
-            else
-            {
-                OnFingerUp?.Invoke(finger);
-                finger = null;
-            }
+            bool set = Input.GetMouseButton(0);
+            if (!set && !down) return;
+            down = set;
+            finger.ScreenPosition = Input.mousePosition;
+            if (set) OnFingerSet?.Invoke(finger);
+            else OnFingerUp?.Invoke(finger);
         }
     }
 }

@@ -1,9 +1,7 @@
 // Stand-in for Facebook Audience Network (AudienceNetwork: RewardedVideoAd, InterstitialAd,
 // AdView). A load reports loaded and a show reports a completed view (rewarded: impression,
 // complete, close; interstitial: impression, close) through the callbacks on the next frame.
-// Calls and results go to the "ads" log channel. A test sets RewardedVideoAd.NextFails or
-// InterstitialAd.NextFails to make the next load of that kind fail (cleared after that load and
-// on EngineHost.Reset).
+// Calls and results go to the "ads" log channel.
 // The delegate types and the AdSize/AdPosition enums are declared in src/AudienceNetwork, above
 // this project, so the callbacks here are plain Action / Action<string> (the game assigns lambdas)
 // and AdView takes the enums as System.Enum.
@@ -13,21 +11,10 @@ using UnityEngine;
 
 namespace AudienceNetwork
 {
-    public class RewardedVideoAd : IDisposable
+    public class RewardedVideoAd : FanAd
     {
-        public static bool NextFails;
-
-        private readonly string placementId;
-        private bool loaded;
-
-        static RewardedVideoAd()
+        public RewardedVideoAd(string placementId) : base("rewarded", placementId)
         {
-            EngineHost.OnReset += () => NextFails = false;
-        }
-
-        public RewardedVideoAd(string placementId)
-        {
-            this.placementId = placementId;
         }
 
         public Action RewardedVideoAdDidLoad;
@@ -37,73 +24,27 @@ namespace AudienceNetwork
         public Action RewardedVideoAdDidSucceed;
         public Action RewardedVideoAdDidClose;
 
-        public void Register(GameObject gameObject)
-        {
-        }
-
         public void LoadAd()
         {
-            bool fails = NextFails;
-            NextFails = false;
-            Fan.Log("load rewarded", placementId);
-            Fan.Later(() =>
-            {
-                if (fails)
-                {
-                    Fan.Log("failed rewarded", placementId);
-                    Fan.Fail(RewardedVideoAdDidFailWithError);
-                    return;
-                }
-
-                loaded = true;
-                Fan.Log("loaded rewarded", placementId);
-                Fan.Call(RewardedVideoAdDidLoad);
-            });
+            Load(() => RewardedVideoAdDidLoad?.Invoke());
         }
 
-        /// <summary>
-        /// False (nothing shown) unless an ad is loaded.
-        /// </summary>
         public bool Show()
         {
-            Fan.Log("show rewarded", loaded ? placementId : placementId + " not loaded");
-            if (!loaded)
+            return Show(() =>
             {
-                return false;
-            }
-
-            loaded = false;
-            Fan.Later(() =>
-            {
-                Fan.Call(RewardedVideoAdWillLogImpression);
-                Fan.Log("completed rewarded", placementId);
-                Fan.Call(RewardedVideoAdComplete);
-                Fan.Call(RewardedVideoAdDidClose);
+                RewardedVideoAdWillLogImpression?.Invoke();
+                Log("completed");
+                RewardedVideoAdComplete?.Invoke();
+                RewardedVideoAdDidClose?.Invoke();
             });
-            return true;
-        }
-
-        public void Dispose()
-        {
-            loaded = false;
         }
     }
 
-    public class InterstitialAd : IDisposable
+    public class InterstitialAd : FanAd
     {
-        public static bool NextFails;
-
-        private readonly string placementId;
-        private bool loaded;
-
-        static InterstitialAd()
+        public InterstitialAd(string placementId) : base("interstitial", placementId)
         {
-            EngineHost.OnReset += () => NextFails = false;
-        }
-
-        public InterstitialAd(string placementId)
-        {
-            this.placementId = placementId;
         }
 
         public Action InterstitialAdDidLoad;
@@ -111,65 +52,29 @@ namespace AudienceNetwork
         public Action InterstitialAdWillLogImpression;
         public Action InterstitialAdDidClose;
 
-        public void Register(GameObject gameObject)
-        {
-        }
-
         public void LoadAd()
         {
-            bool fails = NextFails;
-            NextFails = false;
-            Fan.Log("load interstitial", placementId);
-            Fan.Later(() =>
-            {
-                if (fails)
-                {
-                    Fan.Log("failed interstitial", placementId);
-                    Fan.Fail(InterstitialAdDidFailWithError);
-                    return;
-                }
-
-                loaded = true;
-                Fan.Log("loaded interstitial", placementId);
-                Fan.Call(InterstitialAdDidLoad);
-            });
+            Load(() => InterstitialAdDidLoad?.Invoke());
         }
 
         public bool Show()
         {
-            Fan.Log("show interstitial", loaded ? placementId : placementId + " not loaded");
-            if (!loaded)
+            return Show(() =>
             {
-                return false;
-            }
-
-            loaded = false;
-            Fan.Later(() =>
-            {
-                Fan.Call(InterstitialAdWillLogImpression);
-                Fan.Log("completed interstitial", placementId);
-                Fan.Call(InterstitialAdDidClose);
+                InterstitialAdWillLogImpression?.Invoke();
+                Log("completed");
+                InterstitialAdDidClose?.Invoke();
             });
-            return true;
-        }
-
-        public void Dispose()
-        {
-            loaded = false;
         }
     }
 
     /// <summary>
     /// A banner loads and then only records where it is shown.
     /// </summary>
-    public class AdView : IDisposable
+    public class AdView : FanAd
     {
-        private readonly string placementId;
-        private bool loaded;
-
-        public AdView(string placementId, Enum size)
+        public AdView(string placementId, Enum size) : base("banner", placementId)
         {
-            this.placementId = placementId;
         }
 
         public Action AdViewDidLoad;
@@ -177,62 +82,76 @@ namespace AudienceNetwork
         public Action AdViewWillLogImpression;
         public Action AdViewDidFinishClick;
 
-        public void Register(GameObject gameObject)
-        {
-        }
-
         public void LoadAd()
         {
-            Fan.Log("load banner", placementId);
-            Fan.Later(() =>
-            {
-                loaded = true;
-                Fan.Log("loaded banner", placementId);
-                Fan.Call(AdViewDidLoad);
-            });
+            Load(() => AdViewDidLoad?.Invoke());
         }
 
         public bool Show(Enum position)
         {
-            Fan.Log("show banner", placementId + " " + position + (loaded ? string.Empty : " not loaded"));
+            Log("show", " " + position + (loaded ? string.Empty : " not loaded"));
             return loaded;
+        }
+    }
+
+    /// <summary>
+    /// Stand-in support, not part of the SDK: the load and show flow that the three ad kinds share.
+    /// </summary>
+    public abstract class FanAd : IDisposable
+    {
+        private readonly string kind;
+        private readonly string placementId;
+        protected bool loaded;
+
+        protected FanAd(string kind, string placementId)
+        {
+            this.kind = kind;
+            this.placementId = placementId;
+        }
+
+        public void Register(GameObject gameObject)
+        {
         }
 
         public void Dispose()
         {
             loaded = false;
         }
-    }
 
-    /// <summary>
-    /// Stand-in support shared by the three ad kinds.
-    /// </summary>
-    internal static class Fan
-    {
-        internal static void Log(string what, string placementId)
+        /// <summary>
+        /// Loaded on the next frame; then didLoad.
+        /// </summary>
+        protected void Load(Action didLoad)
         {
-            StubLog.Add("ads", "fan " + what + " " + placementId);
-        }
-
-        internal static void Later(Action action)
-        {
-            UnityThreadHelper.Dispatcher.Dispatch(action);
-        }
-
-        internal static void Call(Action callback)
-        {
-            if (callback != null)
+            Log("load");
+            UnityThreadHelper.Dispatcher.Dispatch(() =>
             {
-                callback();
-            }
+                loaded = true;
+                Log("loaded");
+                didLoad();
+            });
         }
 
-        internal static void Fail(Action<string> callback)
+        /// <summary>
+        /// False (nothing shown) unless an ad is loaded; else the view's callbacks on the next frame.
+        /// The ad must be loaded again to show again.
+        /// </summary>
+        protected bool Show(Action view)
         {
-            if (callback != null)
+            Log("show", loaded ? string.Empty : " not loaded");
+            if (!loaded)
             {
-                callback("No fill");
+                return false;
             }
+
+            loaded = false;
+            UnityThreadHelper.Dispatcher.Dispatch(view);
+            return true;
+        }
+
+        protected void Log(string what, string detail = "")
+        {
+            StubLog.Add("ads", "fan " + what + " " + kind + " " + placementId + detail);
         }
     }
 }

@@ -2,10 +2,8 @@
 // RewardBasedVideoAd, InterstitialAd, BannerView, AdRequest ...). A load reports loaded and a
 // show reports a completed view (rewarded: opening, started, rewarded, closed; interstitial:
 // opening, closed) through the ad's events on the next frame. Calls and results go to the "ads"
-// log channel. A test sets RewardBasedVideoAd.NextFails or InterstitialAd.NextFails to make the
-// next load of that kind fail (cleared after that load and on EngineHost.Reset).
+// log channel.
 using System;
-using System.Collections.Generic;
 using GoogleMobileAds.Common;
 using Stubs;
 using UnityEngine;
@@ -22,53 +20,33 @@ namespace GoogleMobileAds.Api
         }
     }
 
+    /// <summary>
+    /// Nothing reads a request's test devices or extras here.
+    /// </summary>
     public class AdRequest
     {
-        public readonly List<string> TestDevices = new List<string>();
-        public readonly Dictionary<string, string> Extras = new Dictionary<string, string>();
-
-        private AdRequest()
-        {
-        }
-
         public class Builder
         {
-            private readonly AdRequest request = new AdRequest();
-
             public Builder AddTestDevice(string deviceId)
             {
-                request.TestDevices.Add(deviceId);
                 return this;
             }
 
             public Builder AddExtra(string key, string value)
             {
-                request.Extras[key] = value;
                 return this;
             }
 
             public AdRequest Build()
             {
-                return request;
+                return new AdRequest();
             }
         }
     }
 
     public class AdSize
     {
-        public static readonly AdSize SmartBanner = new AdSize("SmartBanner");
-
-        private readonly string name;
-
-        private AdSize(string name)
-        {
-            this.name = name;
-        }
-
-        public override string ToString()
-        {
-            return name;
-        }
+        public static readonly AdSize SmartBanner = new AdSize();
     }
 
     public enum AdPosition
@@ -79,8 +57,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class AdFailedToLoadEventArgs : EventArgs
@@ -94,17 +70,11 @@ namespace GoogleMobileAds.Api
 
     public class RewardBasedVideoAd : StandInAd
     {
-        public static bool NextFails;
-
         private static RewardBasedVideoAd instance;
 
         static RewardBasedVideoAd()
         {
-            EngineHost.OnReset += () =>
-            {
-                instance = null;
-                NextFails = false;
-            };
+            EngineHost.OnReset += () => instance = null;
         }
 
         private RewardBasedVideoAd() : base("rewarded", null)
@@ -119,46 +89,28 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request, string adUnitId)
         {
             this.adUnitId = adUnitId;
-            bool fails = NextFails;
-            NextFails = false;
-            Load(fails);
+            Load();
         }
 
         public void Show()
         {
             ShowThen(() =>
             {
-                if (OnAdStarted != null)
-                {
-                    OnAdStarted(this, EventArgs.Empty);
-                }
-
-                if (OnAdRewarded != null)
-                {
-                    OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
-                }
+                OnAdStarted?.Invoke(this, EventArgs.Empty);
+                OnAdRewarded?.Invoke(this, new Reward());
             });
         }
     }
 
     public class InterstitialAd : StandInAd
     {
-        public static bool NextFails;
-
-        static InterstitialAd()
-        {
-            EngineHost.OnReset += () => NextFails = false;
-        }
-
         public InterstitialAd(string adUnitId) : base("interstitial", adUnitId)
         {
         }
 
         public void LoadAd(AdRequest request)
         {
-            bool fails = NextFails;
-            NextFails = false;
-            Load(fails);
+            Load();
         }
 
         public void Show()
@@ -187,7 +139,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            Load(false);
+            Load();
         }
 
         public void Show()
@@ -208,7 +160,7 @@ namespace GoogleMobileAds.Common
 
     /// <summary>
     /// Stand-in support, not part of the plugin: the events and the load/show flow that the three
-    /// ad kinds share. A destroyed ad raises nothing more.
+    /// ad kinds share. A destroyed ad raises nothing more. (A load never fails here.)
     /// </summary>
     public abstract class StandInAd
     {
@@ -234,7 +186,7 @@ namespace GoogleMobileAds.Common
             return loaded;
         }
 
-        protected void Load(bool fails)
+        protected void Load()
         {
             Log("load", null);
             UnityThreadHelper.Dispatcher.Dispatch(() =>
@@ -244,23 +196,9 @@ namespace GoogleMobileAds.Common
                     return;
                 }
 
-                if (fails)
-                {
-                    Log("failed", null);
-                    if (OnAdFailedToLoad != null)
-                    {
-                        OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No fill" });
-                    }
-
-                    return;
-                }
-
                 loaded = true;
                 Log("loaded", null);
-                if (OnAdLoaded != null)
-                {
-                    OnAdLoaded(this, EventArgs.Empty);
-                }
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
             });
         }
 
@@ -285,21 +223,10 @@ namespace GoogleMobileAds.Common
                     return;
                 }
 
-                if (OnAdOpening != null)
-                {
-                    OnAdOpening(this, EventArgs.Empty);
-                }
-
-                if (between != null)
-                {
-                    between();
-                }
-
+                OnAdOpening?.Invoke(this, EventArgs.Empty);
+                between?.Invoke();
                 Log("completed", null);
-                if (OnAdClosed != null)
-                {
-                    OnAdClosed(this, EventArgs.Empty);
-                }
+                OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }
 

@@ -20,21 +20,17 @@ namespace GooglePlayGames
         /// </summary>
         public static readonly Dictionary<string, Achievement> Achievements = new Dictionary<string, Achievement>();
 
-        private static PlayGamesPlatform instance;
-
         static PlayGamesPlatform()
         {
-            EngineHost.OnReset += () =>
-            {
-                instance = null;
-                DebugLogEnabled = false;
-                Achievements.Clear();
-            };
+            EngineHost.OnReset += Achievements.Clear;
         }
 
         public static bool DebugLogEnabled { get; set; }
 
-        public static PlayGamesPlatform Instance => instance ?? (instance = new PlayGamesPlatform());
+        /// <summary>
+        /// Holds no state of its own (achievements are static, the user is Social's).
+        /// </summary>
+        public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
         /// <summary>
         /// Makes Play Games the social platform; Social.localUser is already the shared local user.
@@ -69,7 +65,7 @@ namespace GooglePlayGames
                 StubLog.Add("achievement", id + " unlocked");
             }
 
-            Report(callback, achievement != null);
+            callback?.Invoke(achievement != null);
         }
 
         public void IncrementAchievement(string id, int steps, Action<bool> callback)
@@ -82,7 +78,7 @@ namespace GooglePlayGames
                 StubLog.Add("achievement", id + " " + achievement.CurrentSteps + "/" + achievement.TotalSteps);
             }
 
-            Report(callback, achievement != null);
+            callback?.Invoke(achievement != null);
         }
 
         public void ShowLeaderboardUI()
@@ -101,14 +97,6 @@ namespace GooglePlayGames
         private static Achievement Find(string id)
         {
             return Social.localUser.authenticated ? Instance.GetAchievement(id) : null;
-        }
-
-        private static void Report(Action<bool> callback, bool success)
-        {
-            if (callback != null)
-            {
-                callback(success);
-            }
         }
     }
 

@@ -1,7 +1,6 @@
 // Stand-in for Unity's legacy RemoteSettings (static, UnityEngine namespace). Values come from
 // the remote config file of Stubs.RemoteConfigFile. Updated is raised "as from the server" on the
-// frame after the first handler is added (once per run) and on the frame after each ForceUpdate;
-// the file is read again just before each raise. A getter takes the default when the key is
+// frame after the first handler is added (once per run); the file is read again just before. A getter takes the default when the key is
 // absent or its value does not convert.
 using System;
 using System.Collections.Generic;
@@ -46,19 +45,11 @@ namespace UnityEngine
             }
         }
 
-        public static void ForceUpdate()
-        {
-            UnityThreadHelper.Dispatcher.Dispatch(RaiseUpdated);
-        }
-
         private static void RaiseUpdated()
         {
             values = RemoteConfigFile.Read();
             StubLog.Add("remoteconfig", "unity updated " + values.Count + " keys");
-            if (updated != null)
-            {
-                updated();
-            }
+            updated?.Invoke();
         }
 
         /// <summary>

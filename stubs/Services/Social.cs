@@ -1,9 +1,8 @@
 // Stand-in for Unity's Social API (UnityEngine.Social) and the UnityEngine.SocialPlatforms
 // interfaces it hands out. Sign-in succeeds at once with a local player ("signin" log channel);
-// reported scores are kept, the best per leaderboard, in Social.Scores ("score" channel); showing
-// the achievements UI is recorded on the "ui" channel. Google Play Games shares this local user.
+// reported scores go to the "score" channel; showing the achievements UI is recorded on the "ui"
+// channel. Google Play Games shares this local user.
 using System;
-using System.Collections.Generic;
 using Stubs;
 using UnityEngine.SocialPlatforms;
 
@@ -26,20 +25,11 @@ namespace UnityEngine
 {
     public static class Social
     {
-        /// <summary>
-        /// Best score reported per leaderboard id.
-        /// </summary>
-        public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
-
         private static LocalUser user = new LocalUser();
 
         static Social()
         {
-            EngineHost.OnReset += () =>
-            {
-                user = new LocalUser();
-                Scores.Clear();
-            };
+            EngineHost.OnReset += () => user = new LocalUser();
         }
 
         public static ILocalUser localUser => user;
@@ -52,19 +42,10 @@ namespace UnityEngine
             bool ok = user.authenticated;
             if (ok)
             {
-                long best;
-                if (!Scores.TryGetValue(board, out best) || score > best)
-                {
-                    Scores[board] = score;
-                }
-
                 StubLog.Add("score", board + " " + score);
             }
 
-            if (callback != null)
-            {
-                callback(ok);
-            }
+            callback?.Invoke(ok);
         }
 
         public static void ShowAchievementsUI()

@@ -100,8 +100,7 @@ namespace UnityThreading
                 }
                 catch (Exception e)
                 {
-                    EngineHost.Exceptions.Add(e);
-                    Debug.LogException(e);
+                    EngineHost.Report(e);
                 }
             }
         }

@@ -2,15 +2,13 @@
 // AnimationCurve. The Animator is a holder: nothing is animated, but the state last played is
 // readable (GetCurrentAnimatorStateInfo(0).IsName) and the controller's clips give their lengths.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class AnimationClip : Object
     {
-        public float length = 1f;
+        public float length;
 
-        public AnimationClip() { }
         public AnimationClip(string name, float length) { this.name = name; this.length = length; }
     }
 
@@ -22,8 +20,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string m_Name;
-        public float length { get; internal set; }
-        public float normalizedTime { get; internal set; }
         public bool IsName(string name) { return m_Name == name; }
     }
 
@@ -32,38 +28,10 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController = new RuntimeAnimatorController();
         public float speed = 1f;
         private string m_State = "";
-        private float m_StateStart;
-        private readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
 
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            m_State = stateName;
-            m_StateStart = Time.time - normalizedTime * StateLength();
-        }
+        public void Play(string stateName) { m_State = stateName; }
 
-        private float StateLength()
-        {
-            foreach (AnimationClip clip in runtimeAnimatorController.animationClips)
-                if (clip != null && clip.name == m_State) return clip.length;
-            return 1f;
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            float length = StateLength();
-            return new AnimatorStateInfo { m_Name = m_State, length = length, normalizedTime = (Time.time - m_StateStart) * speed / length };
-        }
-
-        public void SetTrigger(string name) { m_Parameters[name] = true; }
-        public void ResetTrigger(string name) { m_Parameters.Remove(name); }
-        public void SetBool(string name, bool value) { m_Parameters[name] = value; }
-        public bool GetBool(string name) { return m_Parameters.TryGetValue(name, out object v) && (bool)v; }
-        public void SetFloat(string name, float value) { m_Parameters[name] = value; }
-        public float GetFloat(string name) { return m_Parameters.TryGetValue(name, out object v) ? (float)v : 0f; }
-        public void SetInteger(string name, int value) { m_Parameters[name] = value; }
-        public int GetInteger(string name) { return m_Parameters.TryGetValue(name, out object v) ? (int)v : 0; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_Name = m_State }; }
     }
 
     [Serializable]

@@ -5,8 +5,9 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public float nearClipPlane = 0.3f;
+
+        // Unity's obsolete name for nearClipPlane
+        public float near = 0.3f;
 
         // the enabled camera tagged MainCamera
         public static Camera main
@@ -22,9 +23,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        [System.Obsolete("use nearClipPlane")]
-        public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
         public int pixelWidth { get { return Screen.width; } }

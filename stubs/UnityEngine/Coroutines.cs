@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's coroutine types: Coroutine, the yield instructions
-// (WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame, WaitUntil, WaitWhile) and the legacy
-// WWW, which reads a file:// URL or a local path at once. EngineHost runs the coroutines.
+// (WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame) and the legacy WWW, which finds a
+// file:// URL or a local path at once. EngineHost runs the coroutines.
 using System;
 using System.Collections;
 using System.IO;
@@ -28,8 +28,8 @@ namespace UnityEngine
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         private readonly double m_End;
-        public WaitForSecondsRealtime(float time) { m_End = Time.s_UnscaledTime + time; }
-        public override bool keepWaiting { get { return Time.s_UnscaledTime + 1e-6 < m_End; } }
+        public WaitForSecondsRealtime(float time) { m_End = Time.s_Time + time; }
+        public override bool keepWaiting { get { return Time.s_Time + 1e-6 < m_End; } }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -42,39 +42,17 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
-    // Reads the URL (file://... or a local path) when created; other URLs give nothing.
+    // Done when created: a file (file://... or a local path) that exists gives a blank texture (the
+    // art is not read, nothing is drawn); other URLs give none.
     [Obsolete("Use UnityWebRequest")]
     public class WWW : CustomYieldInstruction
     {
-        private readonly byte[] m_Bytes;
-
-        public string text { get { return m_Bytes == null ? "" : System.Text.Encoding.UTF8.GetString(m_Bytes); } }
-
-        // a blank texture when something was read
-        public Texture2D texture { get { return m_Bytes == null ? null : new Texture2D(); } }
+        public Texture2D texture { get; }
 
         public WWW(string url)
         {
             string path = url != null && url.StartsWith("file://") ? new Uri(url).LocalPath : url;
-            try
-            {
-                if (!string.IsNullOrEmpty(path) && !path.Contains("://") && File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
-            }
-            catch (IOException) { }
+            if (!string.IsNullOrEmpty(path) && !path.Contains("://") && File.Exists(path)) texture = new Texture2D();
         }
 
         public override bool keepWaiting { get { return false; } }

@@ -46,7 +46,7 @@ namespace UnityEngine
             if (!s_SceneLoaded)
             {
                 s_SceneLoaded = true;
-                Guard(SceneManager_Loaded);
+                Guard(UnityEngine.SceneManagement.SceneManager.RaiseSceneLoaded);
             }
             RunStarts();
             CallAll("FixedUpdate");
@@ -60,8 +60,6 @@ namespace UnityEngine
             RunDestroys();
             Input.EndFrame();
         }
-
-        private static void SceneManager_Loaded() { UnityEngine.SceneManagement.SceneManager.RaiseSceneLoaded(); }
 
         private static void Guard(Action action)
         {
@@ -139,26 +137,17 @@ namespace UnityEngine
             if (!(c is MonoBehaviour b)) return;
             s_Behaviours.Remove(b);
             StopCoroutines(b, r => true);
-            CancelInvokes(b, null);
+            CancelInvokes(b);
         }
 
-        // scene objects only (prefabs are left out)
-        internal static IEnumerable<GameObject> AllGameObjects() { return s_GameObjects.Where(g => !g.IsPrefab).ToArray(); }
-
-        // Makes the object (and all below it) a prefab asset, as the editor would hold it: outside the
-        // scene (no messages, not found by Find/FindObjectsOfType), a source for Instantiate only.
-        // Components added to it later get no Awake either; its clones are ordinary scene objects.
-        public static void MarkAsPrefab(GameObject root)
-        {
-            root.m_IsPrefab = true;
-        }
+        internal static IEnumerable<GameObject> AllGameObjects() { return s_GameObjects; }
 
         // ---- life cycle ----
 
         // The object has become active in the hierarchy: Awake (once) and OnEnable down the tree.
         internal static void Activate(GameObject go)
         {
-            if (!go.activeInHierarchy || go.IsPrefab) return;
+            if (!go.activeInHierarchy) return;
             foreach (Component c in go.ComponentList().ToArray())
             {
                 Awaken(c);
@@ -171,7 +160,7 @@ namespace UnityEngine
 
         internal static void Awaken(Component c)
         {
-            if (c.m_Destroyed || c.gameObject.IsPrefab) return;
+            if (c.m_Destroyed) return;
             if (!c.m_Awoken)
             {
                 c.m_Awoken = true;
@@ -313,14 +302,9 @@ namespace UnityEngine
             s_Invokes.Add(new InvokeCall { Target = target, Method = method, Due = Time.s_Time + time, Repeat = repeat });
         }
 
-        internal static void CancelInvokes(MonoBehaviour target, string method)
+        internal static void CancelInvokes(MonoBehaviour target)
         {
-            s_Invokes.RemoveAll(i => i.Target == (object)target && (method == null || i.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_Invokes.Any(i => i.Target == (object)target && (method == null || i.Method == method));
+            s_Invokes.RemoveAll(i => i.Target == (object)target);
         }
 
         private static void RunInvokes()

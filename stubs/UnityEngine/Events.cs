@@ -10,35 +10,21 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
-    public abstract class UnityEventBase
+    public class UnityEvent
     {
-        [NonSerialized] internal List<Delegate> m_Calls = new List<Delegate>();
+        [NonSerialized] private List<UnityAction> m_Calls = new List<UnityAction>();
 
+        public void AddListener(UnityAction call) { m_Calls.Add(call); }
+        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
         public void RemoveAllListeners() { m_Calls.Clear(); }
 
-        protected void InvokeAll(params object[] args)
+        public void Invoke()
         {
             try
             {
-                foreach (Delegate call in m_Calls.ToArray()) call.DynamicInvoke(args);
+                foreach (UnityAction call in m_Calls.ToArray()) call();
             }
-            catch (System.Reflection.TargetInvocationException e) { EngineHost.Report(e.InnerException ?? e); }
+            catch (Exception e) { EngineHost.Report(e); }
         }
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-        public void Invoke() { InvokeAll(); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-        public void Invoke(T0 arg0) { InvokeAll(arg0); }
     }
 }

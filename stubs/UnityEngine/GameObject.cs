@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's GameObject: a name, tag and layer, its components (the first is
 // its Transform), SetActive with activeSelf/activeInHierarchy (OnEnable/OnDisable sent on changes),
-// component lookup (also by interface and base class) and Find/FindWithTag.
+// component lookup (also by interface and base class) and FindWithTag.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,6 @@ namespace UnityEngine
         private readonly List<Component> m_Components = new List<Component>();
         private Transform m_Transform;
         private bool m_ActiveSelf;
-        internal bool m_IsPrefab;
 
         public string tag = "Untagged";
         public int layer;
@@ -46,10 +45,6 @@ namespace UnityEngine
 
         [Obsolete("use activeSelf or activeInHierarchy")]
         public bool active { get { return activeInHierarchy; } }
-
-        internal bool IsPrefab { get { return m_Transform.root.gameObject.m_IsPrefab; } }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -139,23 +134,7 @@ namespace UnityEngine
             for (int i = 0; i < t.childCount; i++) CollectInChildren(t.GetChild(i).gameObject, includeInactive, result);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.parent)
-            {
-                if (!t.gameObject.activeInHierarchy) continue;
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
         // ---- find ----
-
-        public static GameObject Find(string name)
-        {
-            return EngineHost.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
 
         public static GameObject FindWithTag(string tag)
         {
@@ -163,11 +142,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineHost.AllGameObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        }
 
         // ---- destruction ----
 

@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return s_Touching ? 1 : 0; } }
         public static Touch[] touches { get { return s_Touching ? new[] { s_Touch } : new Touch[0]; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }

@@ -44,29 +44,13 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return Instantiate(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, instantiateInWorldSpace);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Instantiate(original, position, rotation, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, false, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null);
+            return (T)Cloner.Clone(original, t =>
+            {
+                t.position = position;
+                t.rotation = rotation;
+            });
         }
 
         // ---- Destroy ----
@@ -92,9 +76,9 @@ namespace UnityEngine
 
         // ---- Find ----
 
-        public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object
+        public static T FindObjectOfType<T>() where T : Object
         {
-            return FindObjectsOfType<T>(includeInactive).FirstOrDefault();
+            return FindObjectsOfType<T>().FirstOrDefault();
         }
 
         public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
@@ -114,24 +98,18 @@ namespace UnityEngine
         }
     }
 
-    // Deep clone behind Instantiate. A GameObject is cloned with its whole hierarchy; component
-    // fields are copied, references into the cloned hierarchy are remapped to the clones, lists
-    // and arrays are copied (one new list per field), [Serializable] class instances are copied,
-    // other class instances are shared. Delegates and [NonSerialized] fields keep the clone's own
-    // constructor value, as Unity does not serialize them.
+    // Deep clone behind Instantiate. A GameObject (for a component, its GameObject) is cloned with its
+    // whole hierarchy; component fields are copied, references into the cloned hierarchy are remapped
+    // to the clones, lists and arrays are copied (one new list per field), [Serializable] class
+    // instances are copied, other class instances are shared. Delegates and [NonSerialized] fields
+    // keep the clone's own constructor value, as Unity does not serialize them.
     internal static class Cloner
     {
-        public static Object Clone(Object original, Transform parent, bool worldSpace = false,
-            bool setPose = false, Vector3 position = default, Quaternion rotation = default)
+        // place, when given, sets the clone's pose before its Awake.
+        public static Object Clone(Object original, Action<Transform> place)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject sourceGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (sourceGo == null)
-            {
-                Object copy = (Object)Copy(original, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), 0);
-                return copy;
-            }
-
+            GameObject sourceGo = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CloneObjects(sourceGo, map);
             root.name = sourceGo.name + "(Clone)";
@@ -139,23 +117,7 @@ namespace UnityEngine
                 if (pair.Key is Component c && !(c is Transform))
                     CopyFields(c, (Component)pair.Value, map);
 
-            Transform rt = root.transform;
-            if (setPose)
-            {
-                rt.SetParentRaw(parent);
-                rt.position = position;
-                rt.rotation = rotation;
-            }
-            else if (parent != null)
-            {
-                if (worldSpace)
-                {
-                    rt.SetParentRaw(parent);
-                    rt.position = sourceGo.transform.position;
-                    rt.rotation = sourceGo.transform.rotation;
-                }
-                else rt.SetParentRaw(parent);
-            }
+            place?.Invoke(root.transform);
             if (root.activeInHierarchy) EngineHost.Activate(root);
             return (Object)map[original];
         }
@@ -244,9 +206,8 @@ namespace UnityEngine
                 ? Activator.CreateInstance(type, true)
                 : RuntimeHelpers.GetUninitializedObject(type);
             map[value] = copy;
-            for (Type t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 CopyDeclaredFields(t, value, copy, map, depth);
-            if (value is Object o) ((Object)copy).name = o.name;
             return copy;
         }
     }
@@ -262,8 +223,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -7,16 +7,8 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingLayerID;
         public int sortingOrder;
-        public Material material;
-
-        public string sortingLayerName
-        {
-            get { return SortingLayer.IDToName(sortingLayerID); }
-            set { sortingLayerID = SortingLayer.NameToID(value); }
-        }
     }
 
     public class SpriteRenderer : Renderer
@@ -38,27 +30,21 @@ namespace UnityEngine
         public Texture2D() { width = 2; height = 2; }
     }
 
+    // Nothing is drawn, so a sprite keeps no pixels, rectangle or pivot.
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : null };
+            return new Sprite { name = texture != null ? texture.name : null };
         }
     }
 
+    // Holds the colours set (ThemeApply's gradient); a float property is read by nothing.
     public class Material : Object
     {
-        private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-
-        public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public float GetFloat(string name) { return m_Floats.TryGetValue(name, out float v) ? v : 0f; }
+        public void SetFloat(string name, float value) { }
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
         public Color GetColor(string name) { return m_Colors.TryGetValue(name, out Color v) ? v : Color.white; }
     }

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine's static services: Time (stepped by EngineHost.Step), Application,
-// Screen, PlayerPrefs (a JSON file in the data folder), Resources (files beside the build output;
-// art as blank placeholders), TextAsset, JsonUtility (Newtonsoft.Json with Unity's field rules),
+// Screen, PlayerPrefs (a JSON file in the data folder), Resources (text files beside the build
+// output), TextAsset, JsonUtility (Newtonsoft.Json with Unity's field rules),
 // Debug (stderr) and Random (seedable).
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -15,32 +14,25 @@ namespace UnityEngine
 {
     public static class Time
     {
-        // summed in double so long runs do not drift; waits compare with a 1e-6 s tolerance
-        internal static double s_Time, s_UnscaledTime;
+        // summed in double so long runs do not drift; waits compare with a 1e-6 s tolerance. The game
+        // never scales time, so game time is real time.
+        internal static double s_Time;
 
         public static float time { get { return (float)s_Time; } }
-        public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount { get; internal set; }
+        public static float deltaTime { get; private set; }
+        public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
-            s_UnscaledTime += dt;
-            deltaTime = dt * timeScale;
-            s_Time += deltaTime;
+            deltaTime = dt;
+            s_Time += dt;
         }
 
         internal static void Clear()
         {
-            s_Time = s_UnscaledTime = 0;
-            deltaTime = unscaledDeltaTime = 0f;
-            timeScale = 1f;
+            s_Time = 0;
+            deltaTime = 0f;
             frameCount = 0;
         }
     }
@@ -136,27 +128,14 @@ namespace UnityEngine
 
     public static class Resources
     {
-        // TextAsset: <build output>/Resources/<path>.json|.txt|.bytes; anything else: a blank placeholder
-        // (a GameObject or component as an empty prefab).
-        public static T Load<T>(string path) where T : Object
+        // The game loads only text: a TextAsset from <build output>/Resources/<path>.json|.txt|.bytes.
+        public static T Load<T>(string path) where T : TextAsset
         {
-            if (typeof(T) == typeof(TextAsset))
-            {
-                string basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-                foreach (string ext in new[] { ".json", ".txt", ".bytes" })
-                    if (File.Exists(basePath + ext))
-                        return (T)(Object)new TextAsset(File.ReadAllText(basePath + ext)) { name = Path.GetFileName(path) };
-                return null;
-            }
-            if (typeof(T) == typeof(GameObject) || typeof(Component).IsAssignableFrom(typeof(T)))
-            {
-                var go = new GameObject(Path.GetFileName(path));
-                EngineHost.MarkAsPrefab(go);
-                return typeof(T) == typeof(GameObject) ? (T)(Object)go : (T)(Object)go.AddComponent(typeof(T));
-            }
-            T placeholder = (T)Activator.CreateInstance(typeof(T), true);
-            placeholder.name = Path.GetFileName(path);
-            return placeholder;
+            string basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+            foreach (string ext in new[] { ".json", ".txt", ".bytes" })
+                if (File.Exists(basePath + ext))
+                    return (T)new TextAsset(File.ReadAllText(basePath + ext)) { name = Path.GetFileName(path) };
+            return null;
         }
     }
 
@@ -190,16 +169,6 @@ namespace UnityEngine
         };
 
         public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, s_Settings); }
-        public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, s_Settings); }
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
-        }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
-        }
     }
 
     // Log and LogWarning print only when UNITY_LOG=1; errors and exceptions always go to stderr.
@@ -226,7 +195,5 @@ namespace UnityEngine
 
         // max included
         public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }
-
-        public static float value { get { return (float)s_Random.NextDouble(); } }
     }
 }

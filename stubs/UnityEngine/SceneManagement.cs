@@ -5,22 +5,15 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return true; } }
-    }
+    public struct Scene { }
 
     public static class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static Scene GetActiveScene() { return new Scene { name = "Main", buildIndex = 0 }; }
-
-        internal static void RaiseSceneLoaded() { sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single); }
+        internal static void RaiseSceneLoaded() { sceneLoaded?.Invoke(new Scene(), LoadSceneMode.Single); }
 
         internal static void Clear() { sceneLoaded = null; }
     }

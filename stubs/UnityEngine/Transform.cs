@@ -71,8 +71,6 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-
         public int childCount { get { return m_Children.Count; } }
 
         public Transform GetChild(int index) { return m_Children[index]; }
@@ -165,17 +163,6 @@ namespace UnityEngine
                 Vector2 offset = value - offsetMin;
                 sizeDelta -= offset;
                 anchoredPosition += Vector2.Scale(offset, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                sizeDelta += offset;
-                anchoredPosition += Vector2.Scale(offset, pivot);
             }
         }
 
