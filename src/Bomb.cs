@@ -61,7 +61,8 @@ public class Bomb : AbstractBlock
 
     private void OnBlockSetEvent(BlockSetEvent eventparam)
     {
-        if (_isDestroy == true)
+        // A bomb off the board (recycled into the pool) counts nothing.
+        if (_isDestroy == true || !gameObject.activeInHierarchy)
         {
             return;
         }
@@ -92,10 +93,16 @@ public class Bomb : AbstractBlock
     protected virtual void OnEnable()
     {
         // Resets the count on every enable; writing the field skips the setter, so the text is not
-        // updated here.
+        // updated here. A bomb spawned again from the pool starts as a new one: icon shown (an
+        // explosion hid it), animator on, warning not yet played, full delay before its removal.
         bombTimer = InstanceManager<DroppingManager>.Instance.bombTimer;
+        isPlayingWarningAnim = false;
+        anim.enabled = true;
+        time = DELAY_ANIMATION_TIME;
 
-        GetComponentInChildren<SpriteRenderer>().sprite = activeSprite;
+        SpriteRenderer icon = GetComponentInChildren<SpriteRenderer>(true);
+        icon.gameObject.SetActive(true);
+        icon.sprite = activeSprite;
     }
 
     private void Update()

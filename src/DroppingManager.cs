@@ -23,7 +23,7 @@ public class DroppingManager : InstanceManager<DroppingManager>
     public int bombDropByBlockCount = 8;
 
     /// <summary>Placements a new bomb allows before it explodes.</summary>
-    public int bombTimer = 9;
+    public int bombTimer = 4;
 
     [Header("Help items")]
     /// <summary>One prefab per help (HelpItem.help HELPS1..HELPS4).</summary>

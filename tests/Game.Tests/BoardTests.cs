@@ -137,31 +137,58 @@ public class BoardTests : GameTest
     }
 
     [Fact]
-    public void SurvivalBombDropsCountsDownPerPlacementAndEndsTheRoundAtZero()
+    public void SurvivalBombsDropCountDownPerPlacementAndEndTheRoundAtZeroAgainAndAgain()
     {
+        // A saved bomb is defused: its row clears under it, and the pool keeps it for the next drop.
         StartReturning();
+        string[] rows = Board.Empty;
+        rows[9] = "3########.";
+        Board.Save(Data, false, rows, BlockType.TypeOne, BlockType.TypeTwo, BlockType.TypeThree);
         Host.Run("click PlaySurvival");
-        for (int i = 0; i < 7; i++)
+        Host.Run("drag 0 9 9");
+        Assert.Equal(Board.Empty, Board.Rows());
+
+        // Then, twice in the launch: the eighth placement (the defusing one counts) drops a bomb
+        // (the pooled one: defused, then exploded), it counts down from 4 and ends the round at
+        // zero, coins still dropping; Replay.
+        bool coins = false;
+        void Place()
         {
             Assert.True(Board.Place(Host));
+            coins |= Count('$') > 0;
         }
-        Assert.DoesNotContain('4', GameHost.Board());
-        Assert.True(Board.Place(Host));
-        Assert.Equal(1, Count('4'));
+        for (int round = 0; round < 2; round++)
+        {
+            int placements = 0;
+            coins = false;
+            do
+            {
+                Place();
+            }
+            while (++placements < 9 && !GameHost.Board().Any(char.IsDigit));
+            Assert.Equal(round == 0 ? 7 : 8, placements);
+            Assert.Equal(1, Count('4'));
+            for (int timer = 3; timer > 0; timer--)
+            {
+                Place();
+                Assert.Equal(1, Count((char)('0' + timer)));
+            }
+            Bomb bomb = MapManager.Instance.GridTransforms.Cast<Transform>().Select(t => t.GetComponentInChildren<Bomb>()).Single(b => b);
+            Assert.Same(bomb.activeSprite, bomb.GetComponentInChildren<SpriteRenderer>().sprite);
+            Assert.True(bomb.anim.enabled && bomb.anim.GetCurrentAnimatorStateInfo(0).IsName("warning"));
 
-        Assert.True(Board.Place(Host));
-        Assert.Equal(1, Count('3'));
-        Assert.True(Board.Place(Host));
-        Assert.True(Board.Place(Host));
-        Assert.Equal(1, Count('1'));
-        Assert.True(Board.Place(Host));
-        Host.Step(4);
-        // Survival has no revive.
-        string screen = Host.Show();
-        Assert.StartsWith("screen: Gameplay+GameOver", screen);
-        Assert.DoesNotContain("ReviveDialog", screen);
+            Place();
+            Host.Step(4);
+            // Survival has no revive.
+            string screen = Host.Show();
+            Assert.StartsWith("screen: Gameplay+GameOver", screen);
+            Assert.DoesNotContain("ReviveDialog", screen);
+            Assert.True(GameState.GetInstance().gameIsFinish);
+            Assert.True(coins);
+            Host.Run("click Replay");
+            Host.Step(1);
+        }
         Assert.Equal(1, PlayerPrefs.GetInt("first_game_overSurvival"));
-        Assert.True(GameState.GetInstance().gameIsFinish);
     }
 
     [Fact]
