@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 using Game2258;
@@ -26,6 +27,9 @@ public class ReviveDialog : Dialog<ReviveDialog> {
     System.Action<bool> OnFinish = null;
 
     Animator anim;
+
+    /// <summary>The click listener each button got from the latest opening.</summary>
+    readonly Dictionary<Button, UnityAction> clickListeners = new Dictionary<Button, UnityAction>();
 
     private void Awake()
     {
@@ -130,9 +134,8 @@ public class ReviveDialog : Dialog<ReviveDialog> {
 
             HelpButtonRevives[availableHelp.help].GetComponent<HelpButtonRevive>().SetPrice(availableHelp.Config.moneyCost);
             HelpButtonRevives[availableHelp.help].GetComponent<HelpButtonRevive>().SetEnabled(availableHelp.Config.moneyCost <= MoneyManager.Instance.GetCurrentGolds());
-            // Listeners are added on every open and never removed here, so a reopened dialog can
-            // run one click handler per earlier open.
-            HelpButtonRevives[availableHelp.help].onClick.AddListener(delegate {
+            // Each open replaces the listener the button got before, so a click runs once.
+            SetClickListener(HelpButtonRevives[availableHelp.help], delegate {
                 // Coins are checked again at click time because they may have changed since
                 // SetEnabled ran.
                 if (availableHelp.Config.moneyCost > MoneyManager.Instance.GetCurrentGolds()) {
@@ -160,7 +163,7 @@ public class ReviveDialog : Dialog<ReviveDialog> {
         BtnGoldRevive.gameObject.SetActive(false);
         BtnGoldRevive.SetPrice(goldPrice);
         BtnGoldRevive.SetEnabled(goldPrice <= MoneyManager.Instance.GetCurrentGolds());
-        BtnGoldRevive._button.onClick.AddListener(delegate {
+        SetClickListener(BtnGoldRevive._button, delegate {
             // Status 0 means the withdrawal succeeded; only then is the dialog hidden and the game
             // revived, but OnFinish is called either way.
             MoneyManager.Instance.WithdrawGolds((int)goldPrice, (Response response) => {
@@ -193,10 +196,22 @@ public class ReviveDialog : Dialog<ReviveDialog> {
 			OnAdFailedToLoad = delegate (AdNetwork network, AdPlacement placement) { }
         };
             
-		BtnAdsRevive._button.onClick.AddListener(delegate {
+		SetClickListener(BtnAdsRevive._button, delegate {
             AdsController.Instance.ShowAd(AdPlacement.Revive, adListenerContainer);
             OneTracker.Instance.TriggerEvent("REVIVE_BY_ADS_APPLY");
         });
+    }
+
+    /// <summary>Gives the button this click listener in place of the one an earlier opening gave it.</summary>
+    void SetClickListener(Button button, UnityAction listener)
+    {
+        UnityAction earlier;
+        if (clickListeners.TryGetValue(button, out earlier))
+        {
+            button.onClick.RemoveListener(earlier);
+        }
+        clickListeners[button] = listener;
+        button.onClick.AddListener(listener);
     }
 
     public static void Hide()

@@ -33,9 +33,12 @@ public abstract class GameTest : System.IDisposable
     int mark;
 
     /// <summary>Whether a stand-in logged a line with this text in this test (since the last Mark(), if any).</summary>
-    protected bool Logged(string text)
+    protected bool Logged(string text) => Logs(text) > 0;
+
+    /// <summary>How many lines with this text the stand-ins logged in this test (since the last Mark(), if any).</summary>
+    protected int Logs(string text)
     {
-        lock (StubLog.Lines) return StubLog.Lines.Skip(mark).Any(l => l.Contains(text));
+        lock (StubLog.Lines) return StubLog.Lines.Skip(mark).Count(l => l.Contains(text));
     }
 
     /// <summary>From here on Logged() sees only the lines logged after this point.</summary>

@@ -151,8 +151,17 @@ public class RewardTests : GameTest
         Assert.StartsWith("screen: Gameplay  dialogs: MenuChatHeadLuckyWheel\n", Host.Show()); // play goes on
     }
 
+    /// <summary>From the round on screen to the menu, then Classic again on this saved board (the same launch).</summary>
+    string PlayAgain(string[] rows, params BlockType[] tray)
+    {
+        Host.Run("click Pause");
+        Host.Run("click Home");
+        Board.Save(Data, true, rows, tray);
+        return Host.Run("click PlayClassic");
+    }
+
     [Fact]
-    public void ReviveByVideoIsAFreeBombAndOfferedOnceAGame()
+    public void ReviveByVideoIsAFreeBombOfferedOnceAGameAndATapRevivesOnceInTheNext()
     {
         Resume(0, Stuck, Bars);
         string screen = Host.Run("drag 0 0 0");
@@ -167,10 +176,21 @@ public class RewardTests : GameTest
         Assert.Equal(0, Board.Gold);
 
         // Stuck again in the same game: no second offer, the game is over.
-        Relaunch(Stuck, Bars);
+        PlayAgain(Stuck, Bars);
         Assert.DoesNotContain("ReviveDialog", Host.Run("drag 0 0 0"));
         Host.Step(3);
         Assert.True(Over());
+
+        // Stuck in the next game of the launch: the dialog opens again, and one tap shows one ad
+        // and revives once.
+        Host.Run("click Replay");
+        PlayAgain(Stuck, Bars);
+        Assert.Contains("ReviveDialog", Host.Run("drag 0 0 0"));
+        Mark();
+        Host.Run("click ReviveAds");
+        Host.Run("touch 5 5");
+        Assert.Equal(1, Logs("ads: unity finished revive"));
+        Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
     }
 
     [Theory]
