@@ -64,9 +64,31 @@ public class AchievementsManager : SingletonBehaviour<AchievementsManager>
     /// the platform.
     /// </summary>
     private List<string> achievementsUnlocked = new List<string>();
+
+    // The tiers of each family, lowest first.
+    static readonly string[] explosionBombIds = { GPGSIds.achievement_explosion_bomb_5_times, GPGSIds.achievement_explosion_bomb_10_times, GPGSIds.achievement_explosion_bomb_20_times };
+    static readonly string[] useMissileIds = { GPGSIds.achievement_use_missile_5_times, GPGSIds.achievement_use_missile_10_times, GPGSIds.achievement_use_missile_20_times };
+    static readonly string[] rotateLuckyWheelIds = { GPGSIds.achievement_rotate_lucky_wheel_5_times, GPGSIds.achievement_rotate_lucky_wheel_10_times, GPGSIds.achievement_rotate_lucky_wheel_20_times };
+    static readonly string[] highScoreIds = { GPGSIds.achievement_get_high_score_5_times, GPGSIds.achievement_get_high_score_10_times, GPGSIds.achievement_get_high_score_20_times };
+    static readonly string[] completeGameIds = { GPGSIds.achievement_complete_game_5_times, GPGSIds.achievement_complete_game_10_times, GPGSIds.achievement_complete_game_50_times };
+    static readonly string[] completeQuestIds = { GPGSIds.achievement_complete_quest_5_times, GPGSIds.achievement_complete_quest_10_times, GPGSIds.achievement_compete_quest_50_times };
+    static readonly string[] destroyBlocksIds = { GPGSIds.achievement_destroy_100_blocks, GPGSIds.achievement_destroy_500_blocks, GPGSIds.achievement_destroy_1000_blocks, GPGSIds.achievement_destroy_5000_blocks };
+    static readonly string[] luckyWheelCoinIds = { GPGSIds.achievement_claim_2000_coin_from_lucky_wheel, GPGSIds.achievement_claim_5000_coin_from_lucky_wheel, GPGSIds.achievement_claim_10000_coin_from_lucky_wheel };
+    static readonly string[] doubleCoinIds = { GPGSIds.achievement_claim_2000_coin_when_double_time_active, GPGSIds.achievement_claim_5000_coin_when_double_coin_active, GPGSIds.achievement_claim_10000_coin_when_double_coin_active };
+
     protected override void Start()
     {
         base.Start();
+
+        AddRewards("Explode {0} bombs", explosionBombIds, 5, 10, 20);
+        AddRewards("Use {0} missiles", useMissileIds, 5, 10, 20);
+        AddRewards("Spin the lucky wheel {0} times", rotateLuckyWheelIds, 5, 10, 20);
+        AddRewards("Reach a new high score {0} times", highScoreIds, 5, 10, 20);
+        AddRewards("Complete {0} games", completeGameIds, 5, 10, 50);
+        AddRewards("Complete {0} quests", completeQuestIds, 5, 10, 50);
+        AddRewards("Destroy {0} blocks", destroyBlocksIds, 100, 500, 1000, 5000);
+        AddRewards("Claim {0} coins from the lucky wheel", luckyWheelCoinIds, 2000, 5000, 10000);
+        AddRewards("Claim {0} coins while double coin is on", doubleCoinIds, 2000, 5000, 10000);
         
         // Loaded before subscribing to login, so the achievement load can compare against saved
         // unlocks.
@@ -74,6 +96,15 @@ public class AchievementsManager : SingletonBehaviour<AchievementsManager>
 
         SingletonBehaviour<GooglePlayGame>.Instance.OnLoginSuccess += OnLoginSuccess;
         RegisterListeners();
+    }
+
+    /// <summary>A coin reward for each tier, its description naming the tier's goal.</summary>
+    void AddRewards(string goal, string[] ids, params int[] goals)
+    {
+        for (int i = 0; i < ids.Length; i++)
+        {
+            rewards[ids[i]] = new AchievementReward(500).AddDescription(string.Format(goal, goals[i])).SetRewardType(RewardType.Coin);
+        }
     }
 
     void LoadUnlockedAchievements()
@@ -179,41 +210,58 @@ public class AchievementsManager : SingletonBehaviour<AchievementsManager>
     void OnClaimCoinLuckyWheel(OnClaimCoinLuckyWheel param)
     {
         int amount = param.amount;
+        IncreaseAchievements(luckyWheelCoinIds, amount);
     }
 
     void OnClaimCoinOnBoard(OnClaimCoinOnBoard param)
     {
         if (!PersistentDataManager.Instance.IsItemDoubleCoinActived()) return;
         int amount = param.amount * 2;
+        IncreaseAchievements(doubleCoinIds, amount);
     }
 
     void OnExplosionBombItem(OnExplosionBombItem param)
     {
+        IncreaseAchievements(explosionBombIds, 1);
     }
 
     void OnUseMissile(OnUseMissile param)
     {
+        IncreaseAchievements(useMissileIds, 1);
     }
 
     void OnRotateLuckyWheel(OnRotateLuckyWheel param)
     {
+        IncreaseAchievements(rotateLuckyWheelIds, 1);
     }
 
     void OnReachNewHighScore(OnReachNewHighScore param)
     {
+        IncreaseAchievements(highScoreIds, 1);
     }
 
     void OnCompletedGame(OnCompletedGame param)
     {
+        IncreaseAchievements(completeGameIds, 1);
     }
 
     void OnQuestCompleted(OnQuestCompleted param)
     {
+        IncreaseAchievements(completeQuestIds, 1);
     }
     
     void OnDestroyGrid(OnDestroyGrid param)
     {
         int amount = param.columns.Count * 10 + param.rows.Count * 10;
+        IncreaseAchievements(destroyBlocksIds, amount);
+    }
+
+    void IncreaseAchievements(string[] ids, int amount)
+    {
+        foreach (string id in ids)
+        {
+            IncreaseAchievement(id, amount);
+        }
     }
 
     /// <summary>

@@ -1,11 +1,14 @@
 // Stand-in for the Google Play Games plugin (GPGS 0.9.x): PlayGamesPlatform with achievements and
-// the leaderboard UI, over the local user of the Social stand-in. Achievements are kept in
-// PlayGamesPlatform.Achievements (a test adds the ones the "server" defines; an unknown id fails);
-// changes go to the "achievement" log channel and shown UI to "ui". Also the empty types and
-// namespaces that src/GooglePlayGames/IClientImpl.cs needs to compile.
+// the leaderboard UI, over the local user of the Social stand-in. The achievements the platform
+// defines are read when it starts from <Application.persistentDataPath>/achievements.json, an
+// object of each id with its total steps (no file: none; an unknown id fails); changes go to the
+// "achievement" log channel and shown UI to "ui". Also the empty types and namespaces that
+// src/GooglePlayGames/IClientImpl.cs needs to compile.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using GooglePlayGames.BasicApi;
 using Stubs;
 using UnityEngine;
@@ -15,14 +18,29 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform
     {
-        /// <summary>
-        /// The achievements the game has on the platform, by id.
-        /// </summary>
-        public static readonly Dictionary<string, Achievement> Achievements = new Dictionary<string, Achievement>();
+        private static Dictionary<string, Achievement> achievements;
 
         static PlayGamesPlatform()
         {
-            EngineHost.OnReset += Achievements.Clear;
+            EngineHost.OnReset += () => achievements = null;
+        }
+
+        /// <summary>
+        /// The achievements the game has on the platform, by id, read on first use in a launch.
+        /// </summary>
+        private static Dictionary<string, Achievement> Achievements
+        {
+            get
+            {
+                if (achievements == null)
+                {
+                    string path = Path.Combine(Application.persistentDataPath, "achievements.json");
+                    var steps = File.Exists(path) ? JsonConvert.DeserializeObject<Dictionary<string, int>>(File.ReadAllText(path)) : new Dictionary<string, int>();
+                    achievements = steps.ToDictionary(a => a.Key, a => new Achievement { Id = a.Key, TotalSteps = a.Value });
+                }
+
+                return achievements;
+            }
         }
 
         public static bool DebugLogEnabled { get; set; }

@@ -161,6 +161,40 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
+    public void ASignedInPlayerReachesAnAchievementThroughPlayIsPaidAndItCountsNoMoreAfterARestart()
+    {
+        // The platform defines the first tier of missile uses; the player signs in from the menu.
+        File.WriteAllText(Path.Combine(Data, "achievements.json"), "{ \"ACHIEVEMENT_ID_USE_MISSILE_5_TIMES\": 5 }");
+        StartReturning(gold: 1000);
+        Host.Run("click Achievements");
+        Host.Run("click PlayClassic");
+        string screen = "";
+        for (int i = 1; i <= 5; i++)
+        {
+            Host.Run(i % 2 == 1 ? "click HELPS2" : "click HELPS3");
+            screen = Host.Run("touch 5 5");
+            Assert.True(Logged("achievement: ACHIEVEMENT_ID_USE_MISSILE_5_TIMES " + i + "/5"));
+        }
+        Assert.True(Logged("achievement: ACHIEVEMENT_ID_USE_MISSILE_5_TIMES unlocked"));
+        Assert.Contains("Reward=500  RewardDescription=Use 5 missiles", screen);
+        Assert.Equal(1000 - 5 * 200 + 500, Board.Gold);
+        Assert.Equal("[\"ACHIEVEMENT_ID_USE_MISSILE_5_TIMES\"]", Prefs("UNLOCKED_ACHIEVEMENT_SAVE_KEY"));
+
+        // The next start (signed in on its own) tells the platform of the saved unlock again; a
+        // missile counts no more.
+        Mark();
+        Start();
+        Host.Run("click PlayClassic");
+        Assert.True(Logged("achievement: ACHIEVEMENT_ID_USE_MISSILE_5_TIMES unlocked"));
+        Mark();
+        Host.Run("click HELPS2");
+        Host.Run("touch 5 5");
+        Assert.True(Logged("HELP_MISSLE_ROW_APPLY"));
+        Assert.False(Logged("achievement: "));
+        Assert.Equal(300, Board.Gold);
+    }
+
+    [Fact]
     public void LuckyWheelButtonOpensTheWheelAndTheCounterFollowsTheTurns()
     {
         StartReturning();
