@@ -25,12 +25,12 @@ public class GameHost
     public bool HasQuit { get; private set; }
 
     /// <param name="remoteConfigSource">RemoteSettingsConfig's inspector choice of remote config source.</param>
-    public GameHost(string dataDir, int? seed = null, RemoteConfigSource remoteConfigSource = RemoteConfigSource.UNITY)
+    /// <param name="screenWidth">The screen's size in pixels, set before the scene is built.</param>
+    public GameHost(string dataDir, int? seed = null, RemoteConfigSource remoteConfigSource = RemoteConfigSource.UNITY, int screenWidth = 1080, int screenHeight = 1920)
     {
         EngineHost.Reset();
-        // A launch starts with fresh statics. AdsController keeps its instance in a static that
-        // only its OnDestroy clears (Instance tests it with ??), and Reset sends no messages.
-        typeof(PeldaTro.AdsController).GetField("_adsController", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Screen.width = screenWidth;
+        Screen.height = screenHeight;
         Directory.CreateDirectory(dataDir);
         Application.persistentDataPath = Path.GetFullPath(dataDir);
         if (seed.HasValue)

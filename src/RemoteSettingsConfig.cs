@@ -177,6 +177,7 @@ public class RemoteSettingsConfig : SingletonBehaviour<RemoteSettingsConfig>
         BannerAdsShow = RemoteSettings.GetBool("top_banner_show_ads", BannerAdsShow);
         GameOverAdsShow = RemoteSettings.GetBool("game_over_show_ads", GameOverAdsShow);
         GameOverAdsInterval = RemoteSettings.GetInt("game_over_show_ads_interval", (int)GameOverAdsInterval);
+        NewHighScoreAdsShow = RemoteSettings.GetBool("new_high_score_show_ads", NewHighScoreAdsShow);
         PriorityAdNetwork = RemoteSettings.GetString("priority_ad_network", PriorityAdNetwork);
         AdsBannerImage = RemoteSettings.GetString("ads_banner_image", AdsBannerImage);
         AdsBannerLink = RemoteSettings.GetString("ads_banner_link", AdsBannerLink);

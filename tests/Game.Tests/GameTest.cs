@@ -2,6 +2,7 @@
 // its own. The engine stand-in is static, so the tests run one at a time.
 #pragma warning disable SYSLIB0011 // BinaryFormatter: the game's own save format
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using Stubs;
 using UnityEngine;
@@ -14,11 +15,36 @@ public abstract class GameTest : System.IDisposable
     protected readonly string Data = Directory.CreateTempSubdirectory("puzzle").FullName;
     protected GameHost Host;
 
-    /// <summary>Starts the game on this test's data folder (a second call is the next launch).</summary>
-    protected GameHost Start(int seed = 1)
+    /// <summary>
+    /// Starts the game on this test's data folder (a second call is the next launch), with what
+    /// the host's options set: seed, remote config source, screen size.
+    /// </summary>
+    protected GameHost Start(int seed = 1, RemoteConfigSource source = RemoteConfigSource.UNITY, int width = 1080, int height = 1920)
     {
-        Host = new GameHost(Data, seed);
+        FreshStatics();
+        Host = new GameHost(Data, seed, source, width, height);
         return Host;
+    }
+
+    /// <summary>
+    /// The game's statics as a new process has them, whatever an earlier launch in this process
+    /// left: every writable static field of the game's types, and of the generic bases they close
+    /// (InstanceManager&lt;T&gt;), back to its default, which is where each of them starts.
+    /// </summary>
+    static void FreshStatics()
+    {
+        Assembly game = typeof(MapManager).Assembly;
+        IEnumerable<Type> Bases(Type type)
+        {
+            for (; type != null && type.Assembly == game; type = type.BaseType) yield return type;
+        }
+        foreach (Type type in game.GetTypes().Where(t => !t.ContainsGenericParameters).SelectMany(Bases).Distinct())
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!field.IsInitOnly && !field.IsLiteral) field.SetValue(null, null);
+            }
+        }
     }
 
     /// <summary>A returning player: the tutorial was played before (PlayerPrefs written as the game does).</summary>
@@ -52,8 +78,6 @@ public abstract class GameTest : System.IDisposable
         Assert.Empty(EngineHost.Exceptions);
         EngineHost.Reset();
         StubLog.Lines.Clear();
-        Screen.width = 1080;
-        Screen.height = 1920;
         Directory.Delete(Data, true);
     }
 }

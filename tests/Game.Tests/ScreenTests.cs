@@ -322,6 +322,23 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
+    public void ANewBestShowsItsAdFirstWhenRemoteConfigTurnsItOn()
+    {
+        RemoteConfig("{'new_high_score_show_ads':true}");
+        StartReturning();
+        Board.Save(Data, false, NearlyFull, BlockType.TypeTwo, BlockType.TypeFour);
+        PlayerPrefs.SetString("CURRENT_SCORESurvival", "990");
+        PlayerPrefs.SetString("BEST_SCORESurvival", "995");
+        PlayerPrefs.SetInt("first_game_overSurvival", 1);
+        Host.Run("click PlaySurvival");
+        Assert.False(Logged("newHighScore"));
+
+        Host.Run("drag 0 0 0");
+        Assert.True(Logged("ads: unity finished newHighScore"));
+        Assert.True(Finder.Instance.NewRecordEffect.anim.GetCurrentAnimatorStateInfo(0).IsName("new_record_show"));
+    }
+
+    [Fact]
     public void GameOverBelowTheBestHasNoConfettiAndHomeGoesToTheMenu()
     {
         StartReturning();
@@ -368,27 +385,17 @@ public class ScreenTests : GameTest
     [Fact]
     public void BoardScalesOnAWideScreenAndTheScorePanelShrinksOnATallOne()
     {
-        try
-        {
-            Screen.width = 1440; // 3:4
-            StartReturning();
-            Assert.Equal(0.75f, MapManager.Instance.globalScale, 3);
-            Assert.Equal(0.75f, MapManager.Instance.Grid.localScale.x, 3);
-            Host.Run("click PlayClassic");
-            Assert.DoesNotContain("! ", Board.PlaceAnywhere(Host, 0));
-            Assert.Contains("#", GameHost.Board());
+        StartReturning();
+        Start(width: 1440); // 3:4
+        Assert.Equal(0.75f, MapManager.Instance.globalScale, 3);
+        Assert.Equal(0.75f, MapManager.Instance.Grid.localScale.x, 3);
+        Host.Run("click PlayClassic");
+        Assert.DoesNotContain("! ", Board.PlaceAnywhere(Host, 0));
+        Assert.Contains("#", GameHost.Board());
 
-            Screen.width = 1080;
-            Screen.height = 2340; // 9:19.5
-            Start();
-            Assert.Equal(1f, MapManager.Instance.globalScale);
-            Transform score = UIManager.Instance.gamePlayScreen.GetComponent<ThemeApply>().scoreBg.transform;
-            Assert.Equal(1080f / 2340f / 0.5625f, score.localScale.x, 3);
-        }
-        finally
-        {
-            Screen.width = 1080;
-            Screen.height = 1920;
-        }
+        Start(height: 2340); // 9:19.5
+        Assert.Equal(1f, MapManager.Instance.globalScale);
+        Transform score = UIManager.Instance.gamePlayScreen.GetComponent<ThemeApply>().scoreBg.transform;
+        Assert.Equal(1080f / 2340f / 0.5625f, score.localScale.x, 3);
     }
 }

@@ -25,7 +25,7 @@ public class ServiceTests : GameTest
     void StartWithFirebase()
     {
         Mark();
-        Host = new GameHost(Data, 1, RemoteConfigSource.FIREBASE);
+        Start(source: RemoteConfigSource.FIREBASE);
         for (int i = 0; i < 300 && !Logged("firebase activated"); i++) Thread.Sleep(10);
         Host.Step(0.2f);
     }
@@ -36,7 +36,6 @@ public class ServiceTests : GameTest
         RemoteConfig("{'revive_price':150,'free_gold_ads_amount':400,'free_gold_ads_per_day':1,'lucky_max_ad_watch_per_day':0," +
                      "'top_banner_show_ads':false,'game_over_show_ads':true,'priority_ad_network':'FAN','fan_enable':true}");
         StartReturning();
-        InstanceManager<Config>.Instance.showBottomBanner = true;
         Assert.Equal(150, RemoteSettingsConfig.RevivePrice);
         Assert.True(RemoteSettingsConfig.FANEnable);
         Assert.True(Logged("ads: fan load interstitial")); // the game-over ad preloaded, through FAN
@@ -63,7 +62,7 @@ public class ServiceTests : GameTest
 
         StartWithFirebase();
         Assert.Equal(150, RemoteSettingsConfig.RevivePrice);
-        Assert.True(RemoteSettingsConfig.NewHighScoreAdsShow); // a key only the Firebase path reads
+        Assert.True(RemoteSettingsConfig.NewHighScoreAdsShow);
         Assert.True(Logged("ads: fan load interstitial")); // the listener acted
         Assert.False(Logged("remoteconfig: unity"));
     }
@@ -104,7 +103,6 @@ public class ServiceTests : GameTest
     {
         RemoteConfig("{'priority_ad_network':'Admob','admob_enable':true}");
         StartReturning();
-        InstanceManager<Config>.Instance.showBottomBanner = true; // the scene's choice
         Assert.False(Logged("banner"));
 
         Host.Run("click PlayClassic");
