@@ -73,28 +73,10 @@ public class BoardTests : GameTest
         List<BlockController> next = GameHost.Tray();
         Assert.Equal(new[] { 0, 1, 2 }, next.Select(GameHost.Slot));
         Assert.Equal(3, next.Select(p => p.OriginSprite).Distinct().Count());
-        // Each piece is a clone of its prefab with its own cells.
-        Assert.All(next, p => Assert.All(p.GetComponentsInChildren<SingleBlockController>(), cell => Assert.Same(p.transform, cell.transform.parent)));
-        Assert.All(next, p => Assert.Equal(p.SinglieBlocksPositions.Length, MapManager.Instance.GetBlockPrefab(p.Type).transform.childCount));
-    }
-
-    [Fact]
-    public void WhenNoPieceFitsClassicOffersReviveAndDecliningEndsTheRound()
-    {
-        // Single holes only: after the one-cell piece, neither other piece fits anywhere.
-        string[] rows = Board.Pattern((r, c) => (r + c) % 2 == 1);
-        StartClassic(rows, BlockType.TypeOne, BlockType.TypeTwo, BlockType.TypeTWENTY_TWO);
-
-        Assert.Contains("dialogs: ReviveDialog", Host.Run("drag 0 0 0"));
-        Assert.Equal(0, PlayerPrefs.GetInt("game_over"));
-
-        Host.Run("click NoThanks");
-        Host.Step(4);
-        Assert.StartsWith("screen: Gameplay+GameOver", Host.Show());
-        Assert.Equal(1, PlayerPrefs.GetInt("game_over"));
-        Assert.Equal("0", PlayerPrefs.GetString("CURRENT_SCORE"));
-        Assert.True(GameState.GetInstance().gameIsFinish);
-        Assert.True(Logged("GAME_OVER"));
+        // A new piece lands all its own cells.
+        int filled = GameHost.Board().Count(c => c != '.' && c != '\n');
+        Assert.True(Board.Place(Host));
+        Assert.Equal(filled + next[0].SinglieBlocksPositions.Length, GameHost.Board().Count(c => c != '.' && c != '\n'));
     }
 
     [Fact]

@@ -197,15 +197,20 @@ public class RewardTests : GameTest
     [InlineData("click NoThanks")]
     [InlineData("back")]
     [InlineData("click ReviveAds")] // the video is skipped
-    public void DecliningTheReviveEndsTheGame(string command)
+    public void WhenNoPieceFitsClassicOffersReviveAndDecliningEndsTheGame(string command)
     {
         Resume(0, Stuck, Bars);
         Assert.Contains("ReviveDialog", Host.Run("drag 0 0 0"));
+        Assert.Equal(0, PlayerPrefs.GetInt("game_over"));
         Advertisement.NextResult = ShowResult.Skipped;
         Assert.DoesNotContain("ReviveDialog", Host.Run(command));
         Host.Step(3);
         Assert.True(Over());
         Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
+        Assert.Equal(1, PlayerPrefs.GetInt("game_over"));
+        Assert.Equal("0", PlayerPrefs.GetString("CURRENT_SCORE"));
+        Assert.True(GameState.GetInstance().gameIsFinish);
+        Assert.True(Logged("GAME_OVER"));
     }
 
     [Fact]
@@ -251,11 +256,16 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void LuckyWheelLandsOnThePredictedItemsThenAtRandom()
+    public void LuckyWheelFromTheMenuLandsOnThePredictedItemsThenAtRandomAndTheMenuCounterFollows()
     {
         StartReturning();
-        Assert.Contains("WheelTurn=TURN: 3", Host.Run("click LuckyWheel"));
-        Assert.Contains("WheelTurn=TURN: 2", Host.Run("click Spin"));
+        string screen = Host.Run("click LuckyWheel");
+        Assert.Contains("dialogs: MenuLuckyWheel", screen);
+        Assert.Contains("WheelTurns=3", screen);
+        Assert.Contains("WheelTurn=TURN: 3", screen);
+        screen = Host.Run("click Spin");
+        Assert.Contains("WheelTurn=TURN: 2", screen);
+        Assert.Contains("WheelTurns=2", screen);
         Assert.Contains("MenuLuckyWheel", Host.Run("back")); // ignored while it spins
         Assert.Contains("Reward=+200 gold", Host.Run("wait 5"));
         Assert.Equal(200, Board.Gold);

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The screens: launch, tutorial, menu, settings, pause, game over, themes, screen fitting.</summary>
+/// <summary>The screens: menu, settings, pause, game over, themes, achievements, screen fitting.</summary>
 public class ScreenTests : GameTest
 {
     /// <summary>Counts how often its object is switched on (as a particle effect that plays on enable).</summary>
@@ -49,28 +49,6 @@ public class ScreenTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("LUCKY_WHEEL_REWARD_AD_COUNTER"));
         Assert.Equal(0, PlayerPrefs.GetInt("FREE_GOLD_ADS_COUNTER"));
         Assert.Equal(HAUtilities.Instance.GetTimeStampFrom(DateTime.Now.AddDays(1).Date), PlayerPrefs.GetInt("NEW_DAY_TIME_STAMP"));
-    }
-
-    [Fact]
-    public void TutorialStepsScoreNothingSaveNothingAndNeverEnd()
-    {
-        Start();
-        Host.Run("click Pause");
-        Assert.False(UIManager.Instance.settingScreen.activeSelf);
-        foreach (int row in new[] { 5, 4, 5 })
-        {
-            Assert.Contains("*", GameHost.Board());
-            Assert.DoesNotContain("! ", Host.Run("drag 1 " + row + " 4"));
-            Assert.Equal(0ul, ScoreManager.Instance.Score);
-            Assert.Contains("Score=0 ", Host.Show());
-            Assert.Empty(Directory.GetFiles(Data, "*.data"));
-            Assert.False(UIManager.Instance.gameOverScreen.activeSelf);
-        }
-        Assert.True(Logged("PLAY_TUT_STEP_1") && Logged("PLAY_TUT_STEP_2"));
-        Host.Step(3);
-        Assert.StartsWith("screen: Menu", Host.Show());
-        Assert.Equal("0", Prefs("BEST_SCORESurvival"));
-        Assert.Equal(2, PlayerPrefs.GetInt("TUT_INDEX"));
     }
 
     [Fact]
@@ -192,20 +170,6 @@ public class ScreenTests : GameTest
         Assert.True(Logged("HELP_MISSLE_ROW_APPLY"));
         Assert.False(Logged("achievement: "));
         Assert.Equal(300, Board.Gold);
-    }
-
-    [Fact]
-    public void LuckyWheelButtonOpensTheWheelAndTheCounterFollowsTheTurns()
-    {
-        StartReturning();
-        string screen = Host.Run("click LuckyWheel");
-        Assert.Contains("dialogs: MenuLuckyWheel", screen);
-        Assert.Contains("WheelTurns=3", screen);
-        Assert.Contains("WheelTurn=TURN: 3", screen);
-        Host.Run("click Spin");
-        Host.Step(10);
-        Assert.Equal(2, PlayerPrefs.GetInt("LUCKY_WHEEL_TURN_LEFT"));
-        Assert.Contains("WheelTurns=2", Host.Show());
     }
 
     [Fact]

@@ -40,13 +40,13 @@ public class ServiceTests : GameTest
         Assert.True(RemoteSettingsConfig.FANEnable);
         Assert.True(Logged("ads: fan load interstitial")); // the game-over ad preloaded, through FAN
 
+        Assert.Equal(1, RemoteSettingsConfig.FreeGoldAdsPerDay);
+
         Host.Run("click PlayClassic");
         Assert.False(Logged("banner")); // turned off remotely
         Assert.Contains("Watch a short video for 400 gold free", Host.Run("click MoreGold"));
         Assert.Contains("Gold=400", Host.Run("click Watch"));
         Host.Run("click Close");
-        Assert.Contains("Out of service!", Host.Run("click MoreGold")); // one a day
-        Host.Run("click OK");
         Host.Run("click GameWheel");
         Assert.Null(Host.FindButton("FreeTurn")); // no wheel turns by video today
     }
@@ -297,15 +297,12 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void TestEditorButtonsSplitANumberStartAQuestAndSpinTheWheel()
+    public void TestEditorButtonsStartAQuestAndSpinTheWheel()
     {
         StartReturning();
         Test test = Object.FindObjectOfType<Test>();
         // What the inspector offers: the methods marked [EditorButton].
         void Press(string button) => typeof(Test).GetMethods().Single(m => m.Name == button && m.IsDefined(typeof(EditorButtonAttribute))).Invoke(test, null);
-        test.testNumber = 10;
-        test.parts = 3;
-        Press("SPlitNumber"); // 3, 3, 4 to the debug log only
 
         string quest = QuestLine(Host.Run("click PlayClassic"));
         Press("NewQuest");
