@@ -25,7 +25,8 @@ public class GameHost
     public bool HasQuit { get; private set; }
 
     /// <param name="remoteConfigSource">RemoteSettingsConfig's inspector choice of remote config source.</param>
-    /// <param name="screenWidth">The screen's size in pixels, set before the scene is built.</param>
+    /// <param name="screenWidth">The screen's width in pixels, set with its height before the scene is built.</param>
+    /// <param name="screenHeight">The screen's height in pixels.</param>
     public GameHost(string dataDir, int? seed = null, RemoteConfigSource remoteConfigSource = RemoteConfigSource.UNITY, int screenWidth = 1080, int screenHeight = 1920)
     {
         EngineHost.Reset();
