@@ -130,21 +130,14 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void AchievementsSignInAndOpenThePlatformUI()
-    {
-        StartReturning();
-        Host.Run("click Achievements");
-        Assert.True(Logged("signin: "));
-        Assert.True(Logged("ui: achievements"));
-    }
-
-    [Fact]
-    public void ASignedInPlayerReachesAnAchievementThroughPlayIsPaidAndItCountsNoMoreAfterARestart()
+    public void AchievementsSignInOpenThePlatformUIAndOneReachedThroughPlayIsPaidAndCountsNoMoreAfterARestart()
     {
         // The platform defines the first tier of missile uses; the player signs in from the menu.
         File.WriteAllText(Path.Combine(Data, "achievements.json"), "{ \"ACHIEVEMENT_ID_USE_MISSILE_5_TIMES\": 5 }");
         StartReturning(gold: 1000);
         Host.Run("click Achievements");
+        Assert.True(Logged("signin: "));
+        Assert.True(Logged("ui: achievements"));
         Host.Run("click PlayClassic");
         string screen = "";
         for (int i = 1; i <= 5; i++)
