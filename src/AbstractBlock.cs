@@ -18,6 +18,9 @@ public abstract class AbstractBlock : MonoBehaviour
 
     protected bool _isDestroy;
 
+    /// <summary>Set when the destroy tween starts, so that it starts once.</summary>
+    protected bool _isDestroyTweening;
+
     /// <summary>A cell whose block is destroyed counts as free for a new piece.</summary>
     public bool IsDestroy
     {
@@ -47,6 +50,7 @@ public abstract class AbstractBlock : MonoBehaviour
     protected void OnDisable()
     {
         _isDestroy = false;
+        _isDestroyTweening = false;
     }
 
     /// <summary>

@@ -31,6 +31,8 @@ public class BlockMarked : MonoBehaviour
             return;
         }
 
+        // A later call replaces the running repeat.
+        CancelInvoke();
         InvokeRepeating("StartBlink", 0, speed);
     }
 

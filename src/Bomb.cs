@@ -117,8 +117,9 @@ public class Bomb : AbstractBlock
         {
             time -= Time.deltaTime;
         }
-        else
+        else if (!_isDestroyTweening)
         {
+            _isDestroyTweening = true;
             // Detaching first keeps the shrink and spin from following the board.
             Transform.SetParent(null);
             Transform.DOScale(Vector3.zero, ANIMATED_TIME);

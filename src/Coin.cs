@@ -80,8 +80,9 @@ public class Coin: AbstractBlock {
         {
             time -= Time.deltaTime;
         }
-        else
+        else if (!_isDestroyTweening)
         {
+            _isDestroyTweening = true;
             // Detaching first keeps the shrink and spin from following the board.
             Transform.SetParent(null);
             Transform.DOScale(Vector3.zero, ANIMATED_TIME);

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Lazily resolved scene references. A cached reference is looked up again once it is destroyed or
-/// inactive, because the active one may have been swapped.
+/// inactive, because the active one may have been swapped; an inactive one stays when no active one
+/// is found.
 /// </summary>
 public class Finder : InstanceManager<Finder>
 {
@@ -13,10 +14,10 @@ public class Finder : InstanceManager<Finder>
 		get
 		{
 			// Tag lookups only see active objects, so a tagged object that is currently inactive
-			// is not found and GetComponent runs on null.
+			// is not found.
 			if(_dotsParent == null || !_dotsParent.gameObject.activeInHierarchy)
 			{
-				_dotsParent = GameObject.FindGameObjectWithTag("DotsParent").GetComponent<RectTransform>();
+				_dotsParent = GameObject.FindGameObjectWithTag("DotsParent")?.GetComponent<RectTransform>() ?? _dotsParent;
 			}
 			return _dotsParent;
 		}
@@ -29,7 +30,7 @@ public class Finder : InstanceManager<Finder>
 		{
 			if (_worldSpaceCanvas == null || !_worldSpaceCanvas.gameObject.activeInHierarchy)
 			{
-				_worldSpaceCanvas = GameObject.FindWithTag("WorldSpaceCanvas").GetComponent<Canvas>();
+				_worldSpaceCanvas = GameObject.FindWithTag("WorldSpaceCanvas")?.GetComponent<Canvas>() ?? _worldSpaceCanvas;
 			}
 			return _worldSpaceCanvas;
 		}
@@ -42,7 +43,7 @@ public class Finder : InstanceManager<Finder>
 		{
 			if (_mainCamera == null || !_mainCamera.gameObject.activeInHierarchy)
 			{
-				_mainCamera = GameObject.FindWithTag("MainCamera").GetComponent<Camera>();
+				_mainCamera = GameObject.FindWithTag("MainCamera")?.GetComponent<Camera>() ?? _mainCamera;
 			}
 			return _mainCamera;
 		}

@@ -30,11 +30,12 @@ public class HelpItem : AbstractBlock {
 		if (!_isDestroy) {
 			return;
 		}
-		// Counts down the delay first, then starts the scale-up and fade, which keep restarting
-		// every frame until UnlockHelp destroys the object.
+		// Counts down the delay first, then starts the scale-up and fade once; UnlockHelp destroys
+		// the object at the end.
 		if (time >= 0) {
 			time -= Time.deltaTime;
-		} else {
+		} else if (!_isDestroyTweening) {
+			_isDestroyTweening = true;
 			// Detached from the parent so the doubling of scale is not affected by the parent's
 			// transform.
 			Transform.SetParent (null);
@@ -50,8 +51,7 @@ public class HelpItem : AbstractBlock {
 	//------------------------------------------------
 	public override void ReceiveBlock () {
 		base.ReceiveBlock ();
-		// Collecting the piece registers its help type again, which also adds a new Help entry and
-		// saves the list.
+		// Collecting the piece registers its help type, unless it is already available.
 		InstanceManager<HelpsManager>.Instance.AddAvailableHelp (
 			help
 		);

@@ -164,12 +164,16 @@ public class HelpsManager : AbstractGameEventsHandler<HelpsManager> {
 	}
 
 	public void AddAvailableHelp (HELPS helpType) {
-		// Duplicates are not checked, so calling this again for the same type adds a second entry.
+		// A type already available is not added again.
+		if (AvailableHelps.Contains (helpType)) {
+			return;
+		}
 		AvailableHelps.Add (helpType);
 		//Init
 		Help help = new Help (helpType, InstanceManager<PersistentDataManager>.Instance.GetHelpProgress (helpType));
 		// Throws if the dictionary has no entry for this help type.
 		help.Config = helpConfigDict[helpType];
+		help.OnFullCharged = OnFullCharged;
 		currentHelps.Add (help);
 		Debug.Log ("Available help=" + help.help + ", progress=" + help.progress);
 		//Persistent it

@@ -280,19 +280,19 @@ public class MapManager : AbstractGameEventsHandler<MapManager>
         }
         else if (InstanceManager<ScoreManager>.Instance.Score <= 1000)
         {
-            listBlock.RemoveRange(11, _blocks.Length - 11);
+            if (_blocks.Length > 11) listBlock.RemoveRange(11, _blocks.Length - 11);
         }
         else if (InstanceManager<ScoreManager>.Instance.Score <= 2000)
         {
-            listBlock.RemoveRange(16, _blocks.Length - 16);
+            if (_blocks.Length > 16) listBlock.RemoveRange(16, _blocks.Length - 16);
         }
         else if (InstanceManager<ScoreManager>.Instance.Score <= 3000)
         {
-            listBlock.RemoveRange(19, _blocks.Length - 19);
+            if (_blocks.Length > 19) listBlock.RemoveRange(19, _blocks.Length - 19);
         }
         else if (InstanceManager<ScoreManager>.Instance.Score <= 5000)
         {
-            listBlock.RemoveRange(21, _blocks.Length - 21);
+            if (_blocks.Length > 21) listBlock.RemoveRange(21, _blocks.Length - 21);
         }
 
         return listBlock;
@@ -322,9 +322,10 @@ public class MapManager : AbstractGameEventsHandler<MapManager>
 
             for (int i = 0; i < hintBlocks.Count; i++)
             {
-                hintBlocks[i].transform.position = new Vector3(normalBlocksOffset.x + 3 * i, Grid.position.y + normalBlocksOffset.y);
+                hintBlocks[i].transform.position = GetNewBlockPosition(normalBlocksOffset, 1, i);
                 int random = UnityEngine.Random.Range(0, sprites.Count);
                 var controller = hintBlocks[i].GetComponent<BlockController>();
+                controller.originPosition = hintBlocks[i].transform.position;
                 controller.OriginSprite = sprites[random].activeSprite;
                 controller.Sprite = sprites[random].activeSprite;
                 controller.LocalScale = 0.6f * globalScale;
@@ -924,7 +925,7 @@ public class MapManager : AbstractGameEventsHandler<MapManager>
         {
             for (int j = 0; j < GridTransforms.GetLength(1); j++)
             {
-                if (GridTransforms[j, i].childCount <= 0)
+                if (GridTransforms[j, i] == null || GridTransforms[j, i].childCount <= 0)
                 {
                     continue;
                 }
@@ -1601,7 +1602,7 @@ public class MapManager : AbstractGameEventsHandler<MapManager>
                 continue;
             }
 
-            if (GridTransforms[x, i].childCount == 0)
+            if (GridTransforms[x, i] == null || GridTransforms[x, i].childCount == 0)
             {
                 filledRow = false;
                 break;
@@ -1615,7 +1616,7 @@ public class MapManager : AbstractGameEventsHandler<MapManager>
             {
                 continue;
             }
-            if (GridTransforms[i, y].childCount == 0)
+            if (GridTransforms[i, y] == null || GridTransforms[i, y].childCount == 0)
             {
                 filledCol = false;
                 break;

@@ -47,14 +47,15 @@ public class SingleBlockController : AbstractBlock
     {
         if (_isDestroy)
         {
-            // After the delay runs out, each frame starts new scale and rotate tweens until
-            // Destroy takes effect at the end of the first.
+            // After the delay runs out, the scale and rotate tweens start once; Destroy takes
+            // effect at the end of them.
             if (time >= 0)
             {
                 time -= Time.deltaTime;
             }
-            else
+            else if (!_isDestroyTweening)
             {
+                _isDestroyTweening = true;
                 // Unparented so the tweens are not affected by the parent's moves or destruction.
                 transform.SetParent(null);
                 transform.DOScale(Vector3.zero, AbstractBlock.ANIMATED_TIME);

@@ -41,6 +41,7 @@ namespace Game2258
 
         public const string ITEM_DOUBLE_COIN_END_TIMESTAMP = "ITEM_DOUBLE_COIN_END_TIMESTAMP";
         private MapState _LastMapState;
+        private string _LastMapStateMode;
 
         public List<int> HelpIndexes
         {
@@ -246,10 +247,9 @@ namespace Game2258
         {
             get
             {
-                // Once set, the cached value is returned without checking the play mode, so
-                // switching mode after a set still returns the previous mode's state. Reads that
-                // come from stored JSON are not cached.
-                if (_LastMapState != null) return _LastMapState;
+                // The cached value serves only the play mode it was set in. Reads that come from
+                // stored JSON are not cached.
+                if (_LastMapState != null && _LastMapStateMode == InstanceManager<Config>.Instance.PlayMode()) return _LastMapState;
                 string json = PlayerPrefs.GetString(MAP_STATE + InstanceManager<Config>.Instance.PlayMode(), null);
                 JsonSerializerSettings settings = new JsonSerializerSettings();
                 if (string.IsNullOrEmpty(json))
@@ -273,6 +273,7 @@ namespace Game2258
                 string json = JsonConvert.SerializeObject(value, settings);
                 PlayerPrefs.SetString(MAP_STATE + InstanceManager<Config>.Instance.PlayMode(), json);
                 _LastMapState = value;
+                _LastMapStateMode = InstanceManager<Config>.Instance.PlayMode();
             }
         }
 

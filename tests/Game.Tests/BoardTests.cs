@@ -110,12 +110,17 @@ public class BoardTests : GameTest
         rows[9] = "..........";
         StartClassic(rows, BlockType.TypeOne, BlockType.TypeTwo);
         int helps = HelpsManager.Instance.currentHelps.Count;
-        int saved = PlayerPrefs.GetString("HELPS_INDEX").Length;
+        string saved = PlayerPrefs.GetString("HELPS_INDEX");
 
         Host.Run("drag 0 8 9");
-        Assert.Equal(helps + 1, HelpsManager.Instance.currentHelps.Count);
-        Assert.True(PlayerPrefs.GetString("HELPS_INDEX").Length > saved);
+        // Its help is already available: no second entry, the saved list unchanged.
+        Assert.Equal(helps, HelpsManager.Instance.currentHelps.Count);
+        Assert.Equal(saved, PlayerPrefs.GetString("HELPS_INDEX"));
         Assert.Equal(Board.Empty, Board.Rows());
+        // It grew to twice its size once, then went back to the pool.
+        HelpItem item = UnityEngine.Object.FindObjectsOfType<HelpItem>(true).Single(h => !DroppingManager.Instance.helpItemPrefabs.Contains(h.gameObject));
+        Assert.False(item.gameObject.activeSelf);
+        Assert.Equal(2 * MapManager.Instance.GridTransforms[0, 0].lossyScale.x, item.transform.localScale.x, 3);
     }
 
     [Fact]
