@@ -60,11 +60,12 @@ namespace Game2258
 
         /// <summary>
         /// The gameplay screen acts as a base layer. It is never stored as currentScreen, so
-        /// showing another screen leaves it active but sends it OnScreenHide.
+        /// showing another screen leaves it active but sends it OnScreenHide. A request for the
+        /// current screen while it is shown does nothing.
         /// </summary>
         public void EnableScreen(GameObject screen)
         {
-            if (screen == currentScreen && !currentScreen.activeSelf)
+            if (screen == currentScreen && currentScreen != null && currentScreen.activeSelf)
                 return;
 
             // lastScreen changes only when an active non-gameplay screen is replaced. Back

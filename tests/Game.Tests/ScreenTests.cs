@@ -52,6 +52,14 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
+    public void ASecondGameInitShowsTheMenuAgain()
+    {
+        StartReturning();
+        GameManager.Instance.OnGameInit();
+        Assert.StartsWith("screen: Menu", Host.Run("wait 1"));
+    }
+
+    [Fact]
     public void PlayClassicStartsAFreshBoard()
     {
         StartReturning();
