@@ -57,6 +57,8 @@ public class GamePlaySceenHandler : InstanceManager<GamePlaySceenHandler>, IScre
 
     private int giftBoxShowCounter = 0;
 
+    private Coroutine giftBoxCoroutine;               // the gift box chain's running link, or the one the screen's hide stopped
+
     private bool isQuestPanelShowing = true;
 
     private int testToasterCounter = 0;
@@ -246,7 +248,12 @@ public class GamePlaySceenHandler : InstanceManager<GamePlaySceenHandler>, IScre
 
             if (RemoteSettingsConfig.GifBoxEnable && InstanceManager<Config>.Instance.enableCoinSystem)
             {
-                StartCoroutine(ShowGiftBox());
+                // A new game starts the chain afresh in place of the one before.
+                if (giftBoxCoroutine != null)
+                {
+                    StopCoroutine(giftBoxCoroutine);
+                }
+                giftBoxCoroutine = StartCoroutine(ShowGiftBox());
             }
         }
     }
@@ -558,6 +565,12 @@ public class GamePlaySceenHandler : InstanceManager<GamePlaySceenHandler>, IScre
             AdsController.Instance.ShowAd(AdPlacement.BottomBanner);
         }
 
+        // A gift box chain stopped by the screen's hide starts again from its first wait.
+        if (giftBoxCoroutine != null)
+        {
+            giftBoxCoroutine = StartCoroutine(ShowGiftBox());
+        }
+
         //update quest panel info
         if (InstanceManager<Config>.Instance.enableQuestSystem)
         {
@@ -581,9 +594,9 @@ public class GamePlaySceenHandler : InstanceManager<GamePlaySceenHandler>, IScre
             AdsController.Instance.HideAd(AdPlacement.BottomBanner);
         }
 
-        if (InstanceManager<Config>.Instance.enableCoinSystem)
+        if (InstanceManager<Config>.Instance.enableCoinSystem && giftBoxCoroutine != null)
         {
-            StopCoroutine(ShowGiftBox());
+            StopCoroutine(giftBoxCoroutine);
         }
     }
 
@@ -650,7 +663,7 @@ public class GamePlaySceenHandler : InstanceManager<GamePlaySceenHandler>, IScre
         yield return new WaitForSeconds(120);
 
         // A box is never shown during a revive, after the game has finished, or while this screen
-        // is hidden. Returning here ends the chain, because nothing schedules another box.
+        // is hidden. Returning here ends the chain until the next game or the screen's next show.
         if (isReviving || GameState.GetInstance().gameIsFinish || !isShowing)
         {
             yield break;
@@ -709,7 +722,7 @@ public class GamePlaySceenHandler : InstanceManager<GamePlaySceenHandler>, IScre
 
         // The next box starts as a new coroutine rather than looping here, so the limit and state
         // checks above run again for it.
-        StartCoroutine(ShowGiftBox());
+        giftBoxCoroutine = StartCoroutine(ShowGiftBox());
     }
     #region IScreenEventsHandler implementation
     void IScreenEventsHandler.OnScreenShow()

@@ -237,7 +237,12 @@ public class RewardTests : GameTest
     [Fact]
     public void GiftBoxComesAfter120SecondsAndPaysFreeGoldThenGoldByVideo()
     {
+        // A game left for the menu takes its box wait along; a pause starts the wait again.
         Resume(0, Diagonal, Dots);
+        Host.Step(60);
+        PlayAgain(Diagonal, Dots);
+        Host.Run("click Pause");
+        Host.Run("click Back");
         Host.Step(119);
         Assert.Null(Host.FindButton("Gift"));
         Assert.Contains("GIFT_BOX_SHOW", Host.Run("wait 8")); // flown in
