@@ -868,6 +868,8 @@ public class GamePlaySceenHandler : InstanceManager<GamePlaySceenHandler>, IScre
     {
         EventManager.Instance.RemoveListener<OnGoldChange>(OnGoldChange);
         EventManager.Instance.RemoveListener<RemoteConfigUpdatedEvent>(OnRemoteConfigUpdated);
+        EventManager.Instance.RemoveListener<OnReviveByItem>(OnReviveByItem);
+        EventManager.Instance.RemoveListener<OnLuckyWheelTurnChange>(OnLuckyWheelTurnChange);
     }
 
     public void StartQuest(QuestBase.QuestInfor questInfor)

@@ -151,6 +151,17 @@ public class RewardTests : GameTest
         Assert.StartsWith("screen: Gameplay  dialogs: MenuChatHeadLuckyWheel\n", Host.Show()); // play goes on
     }
 
+    [Fact]
+    public void ADestroyedGameplayScreenTakesNoReviveByItem()
+    {
+        Resume(250, Stuck, Bars);
+        Host.Run("drag 0 0 0");
+        UnityEngine.Object.Destroy(GamePlaySceenHandler.Instance.gameObject);
+        Host.Step(GameHost.Frame);
+        Host.Run("click ReviveHELPS2");
+        Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
+    }
+
     /// <summary>From the round on screen to the menu, then Classic again on this saved board (the same launch).</summary>
     string PlayAgain(string[] rows, params BlockType[] tray)
     {
