@@ -40,9 +40,8 @@ public class LuckyWheelController : MonoBehaviour
     
     private void Awake()
     {
-        // anglePerItem is fixed here from maxItems; InitRewards changes maxItems later but not
-        // this, so slot angles keep the Awake count. With 12 items each slot is 30 degrees. A
-        // maxItems of zero makes this infinity.
+        // anglePerItem is set here from maxItems, and again by InitRewards with the reward count.
+        // With 12 items each slot is 30 degrees. A maxItems of zero makes this infinity.
         this.anglePerItem = 360f / this.maxItems;
         
         this.EventWheelRotateFinish_Post += this.Handle_EventWheelRotateFinish_Post;
@@ -425,11 +424,12 @@ public class LuckyWheelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the range of random picks changes; the slot angle stays as set in Awake.
+    /// Sets the range of random picks and the slot angle to the reward count.
     /// </summary>
     public void InitRewards(int totalItems)
     {
         this.maxItems = totalItems;
+        this.anglePerItem = 360f / this.maxItems;
     }
 
     public void SetActive(bool enable)

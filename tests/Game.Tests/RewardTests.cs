@@ -275,6 +275,8 @@ public class RewardTests : GameTest
     public void LuckyWheelFromTheMenuLandsOnThePredictedItemsThenAtRandomAndTheMenuCounterFollows()
     {
         StartReturning();
+        LuckyWheelController wheel = MenuLuckyWheel.Instance.luckyWheel;
+        wheel.maxItems = 12; // the Inspector's default; the menu sets its 8 rewards
         string screen = Host.Run("click LuckyWheel");
         Assert.Contains("dialogs: MenuLuckyWheel", screen);
         Assert.Contains("WheelTurns=3", screen);
@@ -284,6 +286,7 @@ public class RewardTests : GameTest
         Assert.Contains("WheelTurns=2", screen);
         Assert.Contains("MenuLuckyWheel", Host.Run("back")); // ignored while it spins
         Assert.Contains("Reward=+200 gold", Host.Run("wait 5"));
+        Assert.Equal(3 * 45 + 180, wheel.wheelObject.transform.eulerAngles.z, 1); // slot 3 of 8, past the spin's extra half turn
         Assert.Equal(200, Board.Gold);
         Assert.Contains("WheelGold=200", Host.Run("click Close"));
 
