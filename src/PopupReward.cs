@@ -41,8 +41,8 @@ public class PopupReward : Dialog<PopupReward> {
     }
 
     /// <summary>
-    /// Each Show resets the alpha, restarts the auto-hide timer and replaces OnHide. A callback
-    /// from an earlier Show that has not run yet is dropped.
+    /// Each Show stops a running fade-out, resets the alpha, restarts the auto-hide timer and
+    /// replaces OnHide. A callback from an earlier Show that has not run yet is dropped.
     /// </summary>
     public static void Show (RewardAnimationType animationType, string textReward, Action OnHide = null, string textDescription = "") {
         Open ();
@@ -55,6 +55,7 @@ public class PopupReward : Dialog<PopupReward> {
         Instance.textReward.text = textReward;
         Instance.PlayAnimation (animationType);
         Instance.OnHide = OnHide;
+        Instance.canvasGroup.DOKill ();
         Instance.canvasGroup.alpha = 1;
         // Cancels any earlier DelayHide so an older timer cannot close this popup early.
         Instance.CancelInvoke ();
@@ -88,11 +89,12 @@ public class PopupReward : Dialog<PopupReward> {
     }
 
     /// <summary>
-    /// Cancels any pending DelayHide so a manual close is not followed by a second one. OnHide runs
-    /// before Close.
+    /// Cancels any pending DelayHide or running fade-out so a manual close is not followed by a
+    /// second one. OnHide runs before Close.
     /// </summary>
     public static void Hide () {
         Instance.CancelInvoke ();
+        Instance.canvasGroup.DOKill ();
         if (Instance.OnHide != null) {
             Instance.OnHide ();
         }

@@ -235,9 +235,11 @@ public class RewardTests : GameTest
             string screen = Host.Run("click Watch");
             Assert.Contains("PopupReward: Reward=+300 gold", screen);
             Assert.Contains("Gold=" + 300 * i, screen);
-            if (i < 5) Host.Run("click Close");
+            if (i < 4) Host.Run("click Close");
+            if (i == 4) Host.Step(4.2f); // the next reward shows while this popup fades out
         }
-        Host.Step(6); // the reward popup goes by itself
+        Assert.Contains("PopupReward", Host.Run("wait 1"));
+        Host.Step(5); // the reward popup goes by itself
         Assert.DoesNotContain("PopupReward", Host.Show());
         Assert.Equal(5, PlayerPrefs.GetInt("FREE_GOLD_ADS_COUNTER"));
 
