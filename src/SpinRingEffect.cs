@@ -21,10 +21,13 @@ public class SpinRingEffect : MonoBehaviour
 
     public void ActiveRing(float duration)
     {
+        // Tweens of an earlier StopRing are killed, so its completion cannot stop this turn.
+        ringCanvase.DOKill();
+        this.DOKill();
         this.IsActive = true;
         this.currentSpeed = 0f;
         ringCanvase.DOFade(1f, duration);
-        DOTween.To(() => currentSpeed, x => currentSpeed = x, maxSpeed, duration);
+        DOTween.To(() => currentSpeed, x => currentSpeed = x, maxSpeed, duration).SetTarget(this);
     }
 
     public void StopRing(float duration)
@@ -32,7 +35,7 @@ public class SpinRingEffect : MonoBehaviour
         ringCanvase.DOFade(0f, duration);
         // IsActive stays true until the slow-down tween completes, so the ring keeps turning while
         // it winds down.
-        DOTween.To(() => currentSpeed, x => currentSpeed = x, 0f, duration).OnComplete(()=>
+        DOTween.To(() => currentSpeed, x => currentSpeed = x, 0f, duration).SetTarget(this).OnComplete(()=>
         {
             IsActive = false;
         });

@@ -188,6 +188,12 @@ namespace DG.Tweening
             return t;
         }
 
+        public static Tweener SetTarget(this Tweener t, object target)
+        {
+            t.target = target;
+            return t;
+        }
+
         public static Tweener OnComplete(this Tweener t, TweenCallback action)
         {
             t.onComplete = action;

@@ -308,6 +308,21 @@ public class RewardTests : GameTest
     }
 
     [Fact]
+    public void LuckyWheelRingTurnsInASpinStartedWhileTheLastOneSlowsDown()
+    {
+        StartReturning();
+        MenuLuckyWheel.Instance.luckyWheel.durationRotate = 1.2f; // the ring's 1 s slow-down outlasts the spin
+        Transform ring = MenuLuckyWheel.Instance.luckyWheel.ringEffect.transform;
+        Host.Run("click LuckyWheel");
+        Host.Run("click Spin");
+        Host.Step(0.75f);
+        Host.Run("click Spin");
+        float angle = ring.eulerAngles.z;
+        Host.Step(0.2f);
+        Assert.NotEqual(angle, ring.eulerAngles.z);
+    }
+
+    [Fact]
     public void LuckyWheelFromGameplayAndChatHeadSellsTurnsByVideoUpToTheDailyLimit()
     {
         StartReturning();
