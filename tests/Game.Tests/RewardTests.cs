@@ -149,6 +149,17 @@ public class RewardTests : GameTest
         Assert.Equal(50, Board.Gold);
         Host.Step(4);
         Assert.StartsWith("screen: Gameplay  dialogs: MenuChatHeadLuckyWheel\n", Host.Show()); // play goes on
+
+        // Stuck in the next game of the launch, with gold by video: one tap applies the item once.
+        Host.Run("click MoreGold");
+        Host.Run("click Watch");
+        Host.Run("click Close");
+        Assert.Contains("ReviveDialog", PlayAgain(Stuck, Bars) + Host.Run("drag 0 0 0"));
+        Mark();
+        Host.Run("click ReviveHELPS2");
+        Host.Run("touch 4 0");
+        Assert.Equal(1, Logs("REVIVE_BY_ITEM_APPLY"));
+        Assert.Equal(150, Board.Gold);
     }
 
     [Fact]
