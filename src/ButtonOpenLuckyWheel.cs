@@ -25,4 +25,9 @@ public class ButtonOpenLuckyWheel : MonoBehaviour {
     {
         textCount.text = InstanceManager<PersistentDataManager>.Instance.GetLuckyWheelTurnLeft().ToString();
     }
+
+    void OnDestroy()
+    {
+        EventManager.Instance.RemoveListener<OnLuckyWheelTurnChange>(OnLuckyWheelTurnChange);
+    }
 }

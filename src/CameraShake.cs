@@ -37,12 +37,12 @@ public class CameraShake : MonoBehaviour
             // Each axis is scaled by blockAxis, so a 0 component removes shake on that axis.
             rotationAmount.x += Random.Range(-amplitude, amplitude) * blockAxis.x;
             rotationAmount.y += Random.Range(-amplitude, amplitude) * blockAxis.y;
-            rotationAmount.z = Random.Range(-amplitude, amplitude) * blockAxis.z;
+            rotationAmount.z += Random.Range(-amplitude, amplitude) * blockAxis.z;
             transform.localEulerAngles = rotationAmount;
             amplitude -= decay;
             yield return new WaitForEndOfFrame();
         }
-        transform.eulerAngles = originEulerAngle;
+        transform.localEulerAngles = originEulerAngle;
     }
 
     public void SetDecay(float amount)

@@ -26,6 +26,7 @@ public class GameOverScreenHandler : AbstractGameEventsHandler<GameOverScreenHan
     [SpineAnimation]
     public string gameOverTitle;
     private Animator anim;
+    private bool isLeaving;
 
     private void Awake()
     {
@@ -57,6 +58,12 @@ public class GameOverScreenHandler : AbstractGameEventsHandler<GameOverScreenHan
 
     IEnumerator OnMenu()
     {
+        // The first tap leaves; later taps wait for the screen's next show.
+        if (isLeaving)
+        {
+            yield break;
+        }
+        isLeaving = true;
         anim.Play("menu_hide");
         var mat = GetComponent<Image>().material;
         // The material's _Size shrinks from 6.24 to 0 over the hide clip, mirroring the show
@@ -72,6 +79,11 @@ public class GameOverScreenHandler : AbstractGameEventsHandler<GameOverScreenHan
 
     IEnumerator OnBack()
     {
+        if (isLeaving)
+        {
+            yield break;
+        }
+        isLeaving = true;
         // Marks the round finished before the replay resets the board.
         GameState.GetInstance().gameIsFinish = true;
         anim.Play("menu_hide");
@@ -106,6 +118,7 @@ public class GameOverScreenHandler : AbstractGameEventsHandler<GameOverScreenHan
 
     public void OnScreenShow()
     {
+        isLeaving = false;
         anim.Play("menu_show");
         SetScore(ScoreManager.Instance.Score);
         txtBest.text = PersistentDataManager.Instance.BestScore.ToString("N0");

@@ -626,6 +626,9 @@ public class GamePlaySceenHandler : InstanceManager<GamePlaySceenHandler>, IScre
         _helpButtonDictionary[HELPS.HELPS2].onClick.RemoveListener(OnClickedBtnHelp2);
         _helpButtonDictionary[HELPS.HELPS3].onClick.RemoveListener(OnClickedBtnHelp3);
         _helpButtonDictionary[HELPS.HELPS4].onClick.RemoveListener(OnClickedBtnHelp4);
+
+        if (btnHelpInfo)
+            btnHelpInfo.onClick.RemoveListener(OnClickedBtnHelpInfo);
     }
 
     private void OnClickedBtnHelp1()

@@ -53,6 +53,8 @@ public class GiftBox : InstanceManager<GiftBox>
 	public void Show(float duration = 21f, UnityAction onClick = null)
 	{
 		Hide();
+		// Moves left from an earlier show, running or paused, end here.
+		base.transform.DOKill();
 		isClicked = false;
 		OnClick = onClick;
 		// The box starts one screen width to the left, using Screen.width as local units.

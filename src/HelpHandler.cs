@@ -52,7 +52,9 @@ public class HelpHandler : InstanceManager<HelpHandler>, IScreenEventsHandler
 
 	public void SetEnabledLeanTouch(bool isEnabled, bool delayOneFrame = true)
 	{
-		// The LeanTouch object toggles at once, but the subscription change may be deferred.
+		// The LeanTouch object toggles at once, but the subscription change may be deferred. A
+		// deferred change still pending is dropped, so the latest call decides.
+		StopAllCoroutines();
 		leanTouchObj.gameObject.SetActive(isEnabled);
 		// With the delay, handlers subscribe at end of frame, so finger events from the current
 		// frame are not received.

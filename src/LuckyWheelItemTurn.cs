@@ -7,7 +7,7 @@ public class LuckyWheelItemTurn : LuckyWheelItem {
 
     // Use this for initialization
     void Awake () {
-        textItem.text = amount.ToString ();
+        textItem.text = string.Format ("X{0}", amount.ToString ());
     }
 
     /// <summary>

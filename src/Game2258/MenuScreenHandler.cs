@@ -90,8 +90,7 @@ namespace Game2258
             {
                 buttonLuckyWheel.onClick.AddListener(MenuLuckyWheel.Show);
             }
-            // Only the remote config listener is removed in OnDestroy; the lucky wheel turn
-            // listener added here stays registered.
+            // Both listeners are removed in OnDestroy.
             EventManager.Instance.AddListener<RemoteConfigUpdatedEvent>(OnRemoteConfigUpdated);
             EventManager.Instance.AddListener<OnLuckyWheelTurnChange>(OnLuckyWheelTurnChange);
 
@@ -126,6 +125,7 @@ namespace Game2258
                 btnPlaySurvival.onClick.RemoveListener(OnBtnPlaySurvivalClicked);
             }
             EventManager.Instance.RemoveListener<RemoteConfigUpdatedEvent>(OnRemoteConfigUpdated);
+            EventManager.Instance.RemoveListener<OnLuckyWheelTurnChange>(OnLuckyWheelTurnChange);
         }
 
         void OnBtnSettingsClicked()
@@ -231,6 +231,8 @@ namespace Game2258
         {
             for (int i = 0; i < demoBlockImages.Length; i++)
             {
+                // A fall left from an earlier show is killed, so its completion starts no second loop.
+                demoBlockImages[i].transform.DOKill();
                 // The blocks are staggered 5 seconds apart (0, 5, 10, ...) so they do not all fall
                 // at once.
                 StartCoroutine(ShowDemoBlock(demoBlockImages[i], i * 5));
