@@ -149,6 +149,28 @@ public class RewardTests : GameTest
         Assert.Equal(50, Board.Gold);
         Host.Step(4);
         Assert.StartsWith("screen: Gameplay  dialogs: MenuChatHeadLuckyWheel\n", Host.Show()); // play goes on
+
+        // Stuck in the next game of the launch, with gold by video: one tap applies the item once.
+        Host.Run("click MoreGold");
+        Host.Run("click Watch");
+        Host.Run("click Close");
+        Assert.Contains("ReviveDialog", PlayAgain(Stuck, Bars) + Host.Run("drag 0 0 0"));
+        Mark();
+        Host.Run("click ReviveHELPS2");
+        Host.Run("touch 4 0");
+        Assert.Equal(1, Logs("REVIVE_BY_ITEM_APPLY"));
+        Assert.Equal(150, Board.Gold);
+    }
+
+    [Fact]
+    public void ADestroyedGameplayScreenTakesNoReviveByItem()
+    {
+        Resume(250, Stuck, Bars);
+        Host.Run("drag 0 0 0");
+        UnityEngine.Object.Destroy(GamePlaySceenHandler.Instance.gameObject);
+        Host.Step(GameHost.Frame);
+        Host.Run("click ReviveHELPS2");
+        Assert.Equal(HELPS.NONE, HelpsManager.Instance.CurrentHelp);
     }
 
     /// <summary>From the round on screen to the menu, then Classic again on this saved board (the same launch).</summary>
@@ -224,9 +246,11 @@ public class RewardTests : GameTest
             string screen = Host.Run("click Watch");
             Assert.Contains("PopupReward: Reward=+300 gold", screen);
             Assert.Contains("Gold=" + 300 * i, screen);
-            if (i < 5) Host.Run("click Close");
+            if (i < 4) Host.Run("click Close");
+            if (i == 4) Host.Step(4.2f); // the next reward shows while this popup fades out
         }
-        Host.Step(6); // the reward popup goes by itself
+        Assert.Contains("PopupReward", Host.Run("wait 1"));
+        Host.Step(5); // the reward popup goes by itself
         Assert.DoesNotContain("PopupReward", Host.Show());
         Assert.Equal(5, PlayerPrefs.GetInt("FREE_GOLD_ADS_COUNTER"));
 
@@ -237,7 +261,12 @@ public class RewardTests : GameTest
     [Fact]
     public void GiftBoxComesAfter120SecondsAndPaysFreeGoldThenGoldByVideo()
     {
+        // A game left for the menu takes its box wait along; a pause starts the wait again.
         Resume(0, Diagonal, Dots);
+        Host.Step(60);
+        PlayAgain(Diagonal, Dots);
+        Host.Run("click Pause");
+        Host.Run("click Back");
         Host.Step(119);
         Assert.Null(Host.FindButton("Gift"));
         Assert.Contains("GIFT_BOX_SHOW", Host.Run("wait 8")); // flown in
@@ -259,6 +288,8 @@ public class RewardTests : GameTest
     public void LuckyWheelFromTheMenuLandsOnThePredictedItemsThenAtRandomAndTheMenuCounterFollows()
     {
         StartReturning();
+        LuckyWheelController wheel = MenuLuckyWheel.Instance.luckyWheel;
+        wheel.maxItems = 12; // the Inspector's default; the menu sets its 8 rewards
         string screen = Host.Run("click LuckyWheel");
         Assert.Contains("dialogs: MenuLuckyWheel", screen);
         Assert.Contains("WheelTurns=3", screen);
@@ -268,6 +299,7 @@ public class RewardTests : GameTest
         Assert.Contains("WheelTurns=2", screen);
         Assert.Contains("MenuLuckyWheel", Host.Run("back")); // ignored while it spins
         Assert.Contains("Reward=+200 gold", Host.Run("wait 5"));
+        Assert.Equal(3 * 45 + 180, wheel.wheelObject.transform.eulerAngles.z, 1); // slot 3 of 8, past the spin's extra half turn
         Assert.Equal(200, Board.Gold);
         Assert.Contains("WheelGold=200", Host.Run("click Close"));
 
@@ -284,6 +316,21 @@ public class RewardTests : GameTest
         Host.Run("click Spin");
         Assert.Contains("PopupReward", Host.Run("wait 5"));
         Assert.Equal(3, PlayerPrefs.GetInt("LUCKY_WHEEL_TOTAL_GIFT_RECEIVE"));
+    }
+
+    [Fact]
+    public void LuckyWheelRingTurnsInASpinStartedWhileTheLastOneSlowsDown()
+    {
+        StartReturning();
+        MenuLuckyWheel.Instance.luckyWheel.durationRotate = 1.2f; // the ring's 1 s slow-down outlasts the spin
+        Transform ring = MenuLuckyWheel.Instance.luckyWheel.ringEffect.transform;
+        Host.Run("click LuckyWheel");
+        Host.Run("click Spin");
+        Host.Step(0.75f);
+        Host.Run("click Spin");
+        float angle = ring.eulerAngles.z;
+        Host.Step(0.2f);
+        Assert.NotEqual(angle, ring.eulerAngles.z);
     }
 
     [Fact]
