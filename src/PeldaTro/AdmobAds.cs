@@ -22,8 +22,8 @@ namespace PeldaTro
     }
 
     /// <summary>
-    /// Admob adapter. The SDK ad objects are static, so every clone of this component shares one
-    /// rewarded, one interstitial and one banner instance.
+    /// Admob adapter. The SDK's rewarded video is one for the app, so every clone of this component
+    /// shares it; each clone keeps its own interstitial and banner.
     /// </summary>
     public class AdmobAds : BaseAdsNetwork
     {
@@ -32,14 +32,27 @@ namespace PeldaTro
         private readonly Dictionary<AdPlacement, string> _placementIds;
 
         private static RewardBasedVideoAd rewardBasedVideo;
-        private static InterstitialAd interstitialAd;
-        private static BannerView bannerView;
+        private InterstitialAd interstitialAd;
+        private BannerView bannerView;
 
         /// <summary>
-        /// Placement that later SDK callbacks report back; it is overwritten by each load or show,
-        /// so a callback for an earlier request is reported under the newest placement.
+        /// Placement that later banner and native callbacks report back; the rewarded video and the
+        /// interstitial keep their own, so each callback reports the placement of its own ad's
+        /// latest load or show.
         /// </summary>
         private AdPlacement currentAdPlacement;
+        private AdPlacement rewardedAdPlacement;
+        private AdPlacement interstitialAdPlacement;
+
+        /// <summary>
+        /// The clone of the latest rewarded load or show. The shared rewarded video calls back
+        /// every clone, and only this one reports it.
+        /// </summary>
+        private static AdmobAds rewardedAdsOwner;
+        /// <summary>
+        /// Whether the rewarded video this clone shows has rewarded the user.
+        /// </summary>
+        private bool isRewarded;
         public AdmobAds()
         {
             // A placement whose id is empty or absent is treated as unsupported by this network:
@@ -137,7 +150,8 @@ namespace PeldaTro
             }
             // The placement is recorded before LoadAd so the loaded or failed callback can report
             // it.
-            currentAdPlacement = adPlacement;
+            rewardedAdPlacement = adPlacement;
+            rewardedAdsOwner = this;
             rewardBasedVideo.LoadAd(CreateAdRequest(placementId), placementId);
         }
 
@@ -155,7 +169,9 @@ namespace PeldaTro
                 }
                 return;
             }
-            currentAdPlacement = adPlacement;
+            rewardedAdPlacement = adPlacement;
+            rewardedAdsOwner = this;
+            isRewarded = false;
             rewardBasedVideo.Show();
         }
 
@@ -168,9 +184,9 @@ namespace PeldaTro
                 return;
             }
 
-            currentAdPlacement = adPlacement;
-            // Each load replaces the shared interstitial; the old one is destroyed first so its
-            // native ad is released before the new one takes the static slot.
+            interstitialAdPlacement = adPlacement;
+            // Each load replaces this clone's interstitial; the old one is destroyed first so its
+            // native ad is released before the new one takes its place.
             if (interstitialAd != null)
             {
                 interstitialAd.Destroy();
@@ -205,7 +221,7 @@ namespace PeldaTro
                 return;
             }
 
-            currentAdPlacement = adPlacement;
+            interstitialAdPlacement = adPlacement;
             interstitialAd.Show();
             Debug.Log("admob intertitial show");
         }
@@ -282,8 +298,8 @@ namespace PeldaTro
             }
         }
         /// <summary>
-        /// Detaches handlers from the shared SDK objects so a destroyed clone is not called back;
-        /// the banner is unhooked but not destroyed.
+        /// Detaches handlers from the SDK objects so a destroyed clone is not called back, and
+        /// destroys its interstitial; the banner is unhooked but not destroyed.
         /// </summary>
         protected void OnDestroy()
         {
@@ -321,19 +337,19 @@ namespace PeldaTro
 
         private void HandleAdLoaded(object sender, EventArgs args)
         {
-            MonoBehaviour.print(string.Format("Admob ad loaded={0}", currentAdPlacement));
-            if (OnAdLoaded != null)
+            MonoBehaviour.print(string.Format("Admob ad loaded={0}", PlacementOf(sender)));
+            if (OnAdLoaded != null && Reports(sender))
             {
-                OnAdLoaded(AdNetwork.Admob, currentAdPlacement);
+                OnAdLoaded(AdNetwork.Admob, PlacementOf(sender));
             }
         }
 
         private void HandleAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
         {
-            MonoBehaviour.print(string.Format("Admob ad failed to load={0}", currentAdPlacement));
-            if (OnAdFailedToLoad != null)
+            MonoBehaviour.print(string.Format("Admob ad failed to load={0}", PlacementOf(sender)));
+            if (OnAdFailedToLoad != null && Reports(sender))
             {
-                OnAdFailedToLoad(AdNetwork.Admob, currentAdPlacement);
+                OnAdFailedToLoad(AdNetwork.Admob, PlacementOf(sender));
             }
         }
 
@@ -343,51 +359,53 @@ namespace PeldaTro
         /// </summary>
         private void HandleAdOpened(object sender, EventArgs args)
         {
-            MonoBehaviour.print(string.Format("Admob ad opened={0}", currentAdPlacement));
-            if (OnAdStarted != null)
+            MonoBehaviour.print(string.Format("Admob ad opened={0}", PlacementOf(sender)));
+            if (OnAdStarted != null && Reports(sender))
             {
-                OnAdStarted(AdNetwork.Admob, currentAdPlacement);
+                OnAdStarted(AdNetwork.Admob, PlacementOf(sender));
             }
         }
 
         private void HandleAdStarted(object sender, EventArgs args)
         {
-            MonoBehaviour.print(string.Format("Admob ad started={0}", currentAdPlacement));
-            if (OnAdStarted != null)
+            MonoBehaviour.print(string.Format("Admob ad started={0}", rewardedAdPlacement));
+            if (OnAdStarted != null && Reports(sender))
             {
-                OnAdStarted(AdNetwork.Admob, currentAdPlacement);
+                OnAdStarted(AdNetwork.Admob, rewardedAdPlacement);
             }
         }
 
         /// <summary>
-        /// Close is always reported as a completed view, for interstitials and banners too, and for
-        /// rewarded videos closed early.
+        /// Close is reported as a completed view for interstitials and banners. A rewarded video
+        /// that rewarded the user has reported its completed view already; one closed before that
+        /// is reported as a view not completed.
         /// </summary>
         private void HandleAdClosed(object sender, EventArgs args)
         {
-            MonoBehaviour.print(string.Format("Admob ad closed={0}", currentAdPlacement));
-            if (OnAdFinished != null)
+            MonoBehaviour.print(string.Format("Admob ad closed={0}", PlacementOf(sender)));
+            if (OnAdFinished != null && Reports(sender) && !(sender == rewardBasedVideo && isRewarded))
             {
                 var tender = new AdEndedEventArgs()
                 {
-                    IsCompletedView = true,
+                    IsCompletedView = sender != rewardBasedVideo,
                     IsFailedToLoad = false,
                     TimeWatched = 0,
                     WasCallToActionClicked = false
                 };
-                OnAdFinished(AdNetwork.Admob, currentAdPlacement, tender);
+                OnAdFinished(AdNetwork.Admob, PlacementOf(sender), tender);
             }
         }
 
         /// <summary>
-        /// A rewarded video sends OnAdFinished on reward and again on close, so listeners must
-        /// allow two completions per view.
+        /// A rewarded video sends OnAdFinished on reward, as its completed view; its close then
+        /// sends nothing more.
         /// </summary>
         private void HandleRewardBasedVideoRewarded(object sender, Reward args)
         {
-            MonoBehaviour.print(string.Format("Admob ad rewarded={0}", currentAdPlacement));
-            if (OnAdFinished != null)
+            MonoBehaviour.print(string.Format("Admob ad rewarded={0}", rewardedAdPlacement));
+            if (OnAdFinished != null && Reports(sender))
             {
+                isRewarded = true;
                 var tender = new AdEndedEventArgs()
                 {
                     IsCompletedView = true,
@@ -395,13 +413,30 @@ namespace PeldaTro
                     TimeWatched = 0,
                     WasCallToActionClicked = false
                 };
-                OnAdFinished(AdNetwork.Admob, currentAdPlacement, tender);
+                OnAdFinished(AdNetwork.Admob, rewardedAdPlacement, tender);
             }
         }
         
         private void HandleAdLeftApplication(object sender, EventArgs args)
         {
-            MonoBehaviour.print(string.Format("Admob ad left application={0}", currentAdPlacement));
+            MonoBehaviour.print(string.Format("Admob ad left application={0}", PlacementOf(sender)));
+        }
+
+        /// <summary>
+        /// The placement of the ad that raised a callback.
+        /// </summary>
+        private AdPlacement PlacementOf(object sender)
+        {
+            return sender == rewardBasedVideo ? rewardedAdPlacement
+                : sender == interstitialAd ? interstitialAdPlacement : currentAdPlacement;
+        }
+
+        /// <summary>
+        /// Whether this clone reports a callback: the rewarded video's only on its owner clone.
+        /// </summary>
+        private bool Reports(object sender)
+        {
+            return sender != rewardBasedVideo || rewardedAdsOwner == this;
         }
         #endregion
     }

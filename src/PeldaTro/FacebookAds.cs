@@ -71,11 +71,16 @@ namespace PeldaTro
                 return;
             }
 
-            // Each load replaces this clone's rewarded ad without disposing the previous one. The
-            // loaded flag is cleared first so the old ad cannot be shown while the new one loads.
+            // Each load disposes and replaces this clone's rewarded ad. The loaded flag is cleared
+            // first so the old ad cannot be shown while the new one loads.
             RewardedVideoAd rewardedVideoAd = new RewardedVideoAd(id);
             isRewardVideoLoaded = false;
+            if (this.rewardedVideoAd != null)
+            {
+                this.rewardedVideoAd.Dispose();
+            }
             this.rewardedVideoAd = rewardedVideoAd;
+            bool isRewardVideoCompleted = false;
             rewardedVideoAd.Register(gameObject);
             // The network callbacks may arrive off the main thread, so every game event is
             // forwarded through the dispatcher rather than invoked directly.
@@ -98,15 +103,15 @@ namespace PeldaTro
                     UnityThreadHelper.Dispatcher.Dispatch(() => { OnAdFailedToLoad(AdNetwork.FAN, adPlacement); });
                 }
             };
-            // Complete, close and succeed each raise OnAdFinished as a completed view, so one
-            // rewarded view can report finished more than once. Listeners that grant rewards need
-            // to tolerate repeats.
+            // One rewarded view raises OnAdFinished once: as a completed view on complete or
+            // succeed, whichever comes first, or as a view not completed on a close before both.
             rewardedVideoAd.RewardedVideoAdComplete = () =>
             {
                 var adPlacementCurrent = adPlacement;
                 print("Facebook ad completed=" + adPlacementCurrent);
-                if (OnAdFinished != null)
+                if (OnAdFinished != null && !isRewardVideoCompleted)
                 {
+                    isRewardVideoCompleted = true;
                     AdEndedEventArgs adFinishedEventArgs = new AdEndedEventArgs()
                     {
                         IsCompletedView = true,
@@ -121,11 +126,11 @@ namespace PeldaTro
             {
                 var adPlacementCurrent = adPlacement;
                 print("Facebook ad closed=" + adPlacementCurrent);
-                if (OnAdFinished != null)
+                if (OnAdFinished != null && !isRewardVideoCompleted)
                 {
                     AdEndedEventArgs adFinishedEventArgs = new AdEndedEventArgs()
                     {
-                        IsCompletedView = true,
+                        IsCompletedView = false,
                         IsFailedToLoad = false,
                         TimeWatched = 0,
                         WasCallToActionClicked = false
@@ -137,8 +142,9 @@ namespace PeldaTro
             {
                 var adPlacementCurrent = adPlacement;
                 print("Facebook ad success=" + adPlacementCurrent);
-                if (OnAdFinished != null)
+                if (OnAdFinished != null && !isRewardVideoCompleted)
                 {
+                    isRewardVideoCompleted = true;
                     AdEndedEventArgs adFinishedEventArgs = new AdEndedEventArgs()
                     {
                         IsCompletedView = true,
@@ -169,8 +175,10 @@ namespace PeldaTro
             // ignored.
             if (this.rewardedVideoAd == null || TextUtil.Empty(id) || !isRewardVideoLoaded)
             {
-                // OnAdFailedToLoad is not null-checked here, unlike the other failure paths.
-                UnityThreadHelper.Dispatcher.Dispatch(() => { OnAdFailedToLoad(AdNetwork.FAN, adPlacement); });
+                if (OnAdFailedToLoad != null)
+                {
+                    UnityThreadHelper.Dispatcher.Dispatch(() => { OnAdFailedToLoad(AdNetwork.FAN, adPlacement); });
+                }
                 return;
             }
 
@@ -189,10 +197,14 @@ namespace PeldaTro
                 return;
             }
 
-            // As with rewarded video, the interstitial is replaced on every load and the
-            // loaded flag is reset before the new request.
+            // As with rewarded video, the interstitial is disposed and replaced on every load and
+            // the loaded flag is reset before the new request.
             InterstitialAd interstitialAd = new InterstitialAd(id);
             isInterstitalLoaded = false;
+            if (this.interstitialAd != null)
+            {
+                this.interstitialAd.Dispose();
+            }
             this.interstitialAd = interstitialAd;
 
             interstitialAd.Register(gameObject);
@@ -280,8 +292,12 @@ namespace PeldaTro
 
             // Create a banner's ad view.
             AdView adView = new AdView(id, AdSize.BANNER_HEIGHT_50);
-            // The banner view is stored before registration so the load callback can show it
-            // through the field.
+            // The previous banner view is disposed, and the new one stored before registration so
+            // the load callback can show it through the field.
+            if (this.bannerView != null)
+            {
+                this.bannerView.Dispose();
+            }
             this.bannerView = adView;
 
             adView.Register(gameObject);

@@ -78,8 +78,10 @@ namespace PeldaTro
             _placementIds.TryGetValue(adPlacement, out id);
             if (TextUtil.Empty(id) || !Advertisement.IsReady(id))
             {
-                // This failure path does not null-check OnAdFailedToLoad, unlike ShowInterstitial.
-                OnAdFailedToLoad(AdNetwork.Unity, adPlacement);
+                if (OnAdFailedToLoad != null)
+                {
+                    OnAdFailedToLoad(AdNetwork.Unity, adPlacement);
+                }
                 return;
             }
 

@@ -1,7 +1,9 @@
 // Stand-in for Facebook Audience Network (AudienceNetwork: RewardedVideoAd, InterstitialAd,
 // AdView). A load reports loaded and a show reports a completed view (rewarded: impression,
 // complete, close; interstitial: impression, close) through the callbacks on the next frame.
-// Calls and results go to the "ads" log channel.
+// Calls and results go to the "ads" log channel. A test sets RewardedVideoAd.NextClosedEarly so
+// that the next rewarded Show closes before the end, with no complete (cleared by that Show and on
+// EngineHost.Reset).
 // The delegate types and the AdSize/AdPosition enums are declared in src/AudienceNetwork, above
 // this project, so the callbacks here are plain Action / Action<string> (the game assigns lambdas)
 // and AdView takes the enums as System.Enum.
@@ -13,6 +15,13 @@ namespace AudienceNetwork
 {
     public class RewardedVideoAd : FanAd
     {
+        public static bool NextClosedEarly;
+
+        static RewardedVideoAd()
+        {
+            EngineHost.OnReset += () => NextClosedEarly = false;
+        }
+
         public RewardedVideoAd(string placementId) : base("rewarded", placementId)
         {
         }
@@ -31,11 +40,13 @@ namespace AudienceNetwork
 
         public bool Show()
         {
+            bool closedEarly = NextClosedEarly;
+            NextClosedEarly = false;
             return Show(() =>
             {
                 RewardedVideoAdWillLogImpression?.Invoke();
-                Log("completed");
-                RewardedVideoAdComplete?.Invoke();
+                Log(closedEarly ? "closed early" : "completed");
+                if (!closedEarly) RewardedVideoAdComplete?.Invoke();
                 RewardedVideoAdDidClose?.Invoke();
             });
         }

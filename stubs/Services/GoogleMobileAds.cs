@@ -2,7 +2,8 @@
 // RewardBasedVideoAd, InterstitialAd, BannerView, AdRequest ...). A load reports loaded and a
 // show reports a completed view (rewarded: opening, started, rewarded, closed; interstitial:
 // opening, closed) through the ad's events on the next frame. Calls and results go to the "ads"
-// log channel.
+// log channel. A test sets RewardBasedVideoAd.NextClosedEarly so that the next rewarded Show closes
+// before the end, with no rewarded event (cleared by that Show and on EngineHost.Reset).
 using System;
 using GoogleMobileAds.Common;
 using Stubs;
@@ -71,10 +72,15 @@ namespace GoogleMobileAds.Api
     public class RewardBasedVideoAd : StandInAd
     {
         private static RewardBasedVideoAd instance;
+        public static bool NextClosedEarly;
 
         static RewardBasedVideoAd()
         {
-            EngineHost.OnReset += () => instance = null;
+            EngineHost.OnReset += () =>
+            {
+                instance = null;
+                NextClosedEarly = false;
+            };
         }
 
         private RewardBasedVideoAd() : base("rewarded", null)
@@ -94,10 +100,13 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
+            bool closedEarly = NextClosedEarly;
+            NextClosedEarly = false;
             ShowThen(() =>
             {
                 OnAdStarted?.Invoke(this, EventArgs.Empty);
-                OnAdRewarded?.Invoke(this, new Reward());
+                if (closedEarly) Log("closed early", null);
+                else OnAdRewarded?.Invoke(this, new Reward());
             });
         }
     }

@@ -120,11 +120,13 @@ public class ServiceTests : GameTest
         Assert.False(Logged("show banner"));
     }
 
-    [Fact]
-    public void GameOverInterstitialShowsEveryNthGameOverEvenAfterTheAdsReload()
+    [Theory]
+    [InlineData("FAN", "fan completed interstitial YOUR_FAN_INTERSTITIAL_PLACEMENT_ID")]
+    [InlineData("Admob", "admob completed interstitial YOUR_GAMEOVER_AD_UNIT_ID")]
+    public void GameOverInterstitialShowsEveryNthGameOverEvenAfterTheAdsReload(string network, string shown)
     {
         RemoteConfig("{'game_over_show_ads':true,'game_over_show_ads_interval':2,'pause_show_ads':true,'pause_ads_interval':9," +
-                     "'priority_ad_network':'FAN','fan_enable':true}");
+                     "'priority_ad_network':'" + network + "','fan_enable':true,'admob_enable':true}");
         StartReturning();
         PlayerPrefs.SetInt("game_over", 2);
         Host.Run("pause");
@@ -137,7 +139,7 @@ public class ServiceTests : GameTest
             Host.Run("click PlaySurvival");
             Host.Step(6);
             Assert.Contains("GameOver: Score=0", Host.Show());
-            Assert.Equal(count % 2 == 0, Logged("ads: fan completed interstitial YOUR_FAN_INTERSTITIAL_PLACEMENT_ID"));
+            Assert.Equal(count % 2 == 0, Logged("ads: " + shown));
             Assert.Equal(count + 1, PlayerPrefs.GetInt("game_over"));
             Host.Run("click Home");
         }
@@ -186,6 +188,60 @@ public class ServiceTests : GameTest
         Assert.True(Logged("ads: unity skipped luckyWheel"));
         Assert.Contains("WheelTurn=TURN: 3", screen);
         Assert.Equal(0, PlayerPrefs.GetInt("LUCKY_WHEEL_REWARD_AD_COUNTER"));
+    }
+
+    [Fact]
+    public void FanRewardedVideoFinishesOnceAndClosedEarlyIsNotCompleted()
+    {
+        RemoteConfig("{'priority_ad_network':'FAN','fan_enable':true}");
+        StartReturning(); // the gift-box video loaded through FAN
+        string events = "";
+        var listener = new AdListenerContainer { OnAdCompleted = (network, placement, end) => events += network + " " + placement + " " + end.IsCompletedView + "; " };
+        AdsController.Instance.ShowAd(AdPlacement.GiftBox, listener);
+        Host.Step(0.1f);
+        AdsController.Instance.Load(AdPlacement.GiftBox);
+        Host.Step(0.1f);
+        AudienceNetwork.RewardedVideoAd.NextClosedEarly = true;
+        AdsController.Instance.ShowAd(AdPlacement.GiftBox, listener);
+        Host.Step(0.1f);
+        Assert.Equal("FAN GiftBox True; FAN GiftBox False; ", events);
+
+        Object.FindObjectOfType<FacebookAds>().Show(AdPlacement.GiftBox); // nothing loaded, no failure listener
+        Host.Step(0.1f);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void AdmobRewardedVideoPaysOnceAndNothingWhenClosedEarly()
+    {
+        RemoteConfig("{'priority_ad_network':'Admob','admob_enable':true}");
+        StartReturning();
+        Host.Run("click PlayClassic");
+        Host.Run("click GameWheel"); // loads the wheel's video through Admob
+        Host.Run("click FreeTurn");
+        Assert.Contains("WheelTurn=TURN: 4", Host.Run("click OK"));
+        Host.Run("click Close");
+        Host.Run("click GameWheel");
+        Host.Run("click FreeTurn");
+        GoogleMobileAds.Api.RewardBasedVideoAd.NextClosedEarly = true;
+        Assert.Contains("WheelTurn=TURN: 4", Host.Run("click OK"));
+        Assert.Equal(1, PlayerPrefs.GetInt("LUCKY_WHEEL_REWARD_AD_COUNTER"));
+    }
+
+    [Fact]
+    public void AdmobCallbacksReportThePlacementOfTheirOwnAdOnTheCloneThatAskedForIt()
+    {
+        RemoteConfig("{'priority_ad_network':'Admob','admob_enable':true}");
+        StartReturning();
+        AdmobAds ad = Object.FindObjectOfType<AdmobAds>(); // AdsController's first copy of the scene's Admob network
+        string events = "";
+        ad.OnAdLoaded = (network, placement) => events += placement + "; ";
+        ad.Load(AdPlacement.LuckyWheel);
+        ad.Load(AdPlacement.GameOver);
+        Host.Step(0.1f);
+        AdsController.Instance.Load(AdPlacement.Revive); // another copy loads the shared rewarded video
+        Host.Step(0.1f);
+        Assert.Equal("LuckyWheel; GameOver; ", events);
     }
 
     [Fact]
