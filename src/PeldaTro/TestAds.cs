@@ -9,12 +9,13 @@ namespace PeldaTro
     public class TestAds : BaseAdsNetwork
     {
         private PeldaTroUI peldaTro;
-        private bool isInitialized = true;
+        private bool isInitialized;
 
         protected override void Init()
         {
-            // The first PeldaTroUI in the children is used, so this object must have one.
-            peldaTro = GetComponentInChildren<PeldaTroUI>();
+            // The first PeldaTroUI in the children is used, so this object must have one; it may be
+            // inactive already, since its Awake hides it.
+            peldaTro = GetComponentInChildren<PeldaTroUI>(true);
             peldaTro.onAdStartedEvent = OnAdStartedEventHandler;
             peldaTro.adPlayableEvent = OnAdPlayableEventHandler;
             peldaTro.onAdFinishedEvent = OnAdFinishedEventHandler;
@@ -36,10 +37,10 @@ namespace PeldaTro
 
         public override bool IsAdsLoaded(AdPlacement adPlacement)
         {
-            // Waits for Init to have found the UI. This loop never yields, so if the UI is still
-            // null the main thread spins forever.
-            while (peldaTro == null)
+            // Nothing is loaded until Init has found the UI.
+            if (peldaTro == null)
             {
+                return false;
             }
 
             // The placement is ignored; one loaded flag in the UI covers every placement.
@@ -169,6 +170,11 @@ namespace PeldaTro
         /// </summary>
         private void OnDestroy()
         {
+            if (peldaTro == null)
+            {
+                return;
+            }
+
             peldaTro.onAdStartedEvent -= OnAdStartedEventHandler;
             peldaTro.adPlayableEvent -= OnAdPlayableEventHandler;
             peldaTro.onAdFinishedEvent -= OnAdFinishedEventHandler;

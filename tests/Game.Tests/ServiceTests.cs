@@ -275,6 +275,17 @@ public class ServiceTests : GameTest
         overlay.btnFailToLoad.onClick.Invoke();
         Assert.Equal("loaded Test Revive; started Revive; finished Revive True 30; started BottomBanner; finished BottomBanner False 5; " +
                      "started GameOver; failed GameOver; ", events);
+
+        TestAds copy = Object.Instantiate(ad); // made after the overlay hid itself
+        copy.OnAdStarted = (network, placement) => events += "copy started " + placement + "; ";
+        Assert.True(copy.IsAdsLoaded(AdPlacement.Revive));
+        copy.Show(AdPlacement.Revive);
+        Assert.EndsWith("copy started Revive; ", events);
+
+        // The scene's network itself, never initialised: nothing loaded, nothing shown, no wait.
+        var prefab = (TestAds)AdsController.Instance.AdNetworks.Single(n => n.type == AdNetwork.Test).adnetwork;
+        Assert.False(prefab.IsAdsLoaded(AdPlacement.Revive));
+        prefab.Show(AdPlacement.Revive);
     }
 
     [Fact]
