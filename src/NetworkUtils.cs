@@ -9,14 +9,16 @@ public class NetworkUtils {
     /// corner, which is also its pivot.
     /// </summary>
     public static IEnumerator LoadImageFromUrl(string url, UnityAction<Sprite> callback = null, int width = 0, int height = 0) {
-        WWW imageURLWWW = new WWW(url);
+        using WWW imageURLWWW = new WWW(url);
         yield return imageURLWWW;
-        if(imageURLWWW.texture != null){
+        Texture2D texture = new Texture2D(2, 2);
+        if(TextUtil.Empty(imageURLWWW.error) && texture.LoadImage(imageURLWWW.bytes)){
             Sprite s = new Sprite ();
-            s = Sprite.Create (imageURLWWW.texture, new Rect(0, 0, width > 0 ? width : imageURLWWW.texture.width, height > 0 ? height : imageURLWWW.texture.height), Vector2.zero);
+            s = Sprite.Create (texture, new Rect(0, 0, width > 0 ? width : texture.width, height > 0 ? height : texture.height), Vector2.zero);
             if(callback != null) callback.Invoke(s);
             yield break;
         }
+        Object.Destroy(texture);
         if(callback != null) callback.Invoke(null);
         yield return null;
     }

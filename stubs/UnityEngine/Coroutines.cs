@@ -42,18 +42,22 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    // Done when created: a file (file://... or a local path) that exists gives a blank texture (the
-    // art is not read, nothing is drawn); other URLs give none.
+    // Done when created: a file (file://... or a local path) that exists gives its bytes; other
+    // URLs give an error.
     [Obsolete("Use UnityWebRequest")]
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
-        public Texture2D texture { get; }
+        public byte[] bytes { get; }
+        public string error { get; }
 
         public WWW(string url)
         {
             string path = url != null && url.StartsWith("file://") ? new Uri(url).LocalPath : url;
-            if (!string.IsNullOrEmpty(path) && !path.Contains("://") && File.Exists(path)) texture = new Texture2D();
+            if (!string.IsNullOrEmpty(path) && !path.Contains("://") && File.Exists(path)) bytes = File.ReadAllBytes(path);
+            else error = "Cannot connect to destination host";
         }
+
+        public void Dispose() { }
 
         public override bool keepWaiting { get { return false; } }
     }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's rendering holders: Renderer, SpriteRenderer, MeshRenderer,
-// Sprite, Texture2D, Material, SortingLayer, Canvas, CanvasGroup and the GUI calls used by OnGUI.
-// Nothing is drawn; they hold the values the game sets and reads.
+// Sprite, Texture2D (with ImageConversion), Material, SortingLayer, Canvas, CanvasGroup and the GUI
+// calls used by OnGUI. Nothing is drawn; they hold the values the game sets and reads.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,6 +28,17 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D() { width = 2; height = 2; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    // LoadImage takes PNG or JPEG data (told by its signature) and leaves the texture blank.
+    public static class ImageConversion
+    {
+        public static bool LoadImage(this Texture2D tex, byte[] data)
+        {
+            return data != null && (data.Length >= 4 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G'
+                || data.Length >= 3 && data[0] == 0xFF && data[1] == 0xD8 && data[2] == 0xFF);
+        }
     }
 
     // Nothing is drawn, so a sprite keeps no pixels, rectangle or pivot.

@@ -198,7 +198,7 @@ public class ScreenTests : GameTest
     public void SettingsShowsTheRemotePromoBannerAndOpensItsLink()
     {
         string image = Path.Combine(Data, "promo.png");
-        File.WriteAllBytes(image, new byte[] { 1, 2, 3 });
+        File.WriteAllBytes(image, new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' });
         RemoteConfig("{ 'ads_banner_image': '" + new Uri(image).AbsoluteUri + "', 'ads_banner_link': 'https://example.com/promo' }");
         StartReturning();
         Host.Run("click PlayClassic");

@@ -288,6 +288,21 @@ public class ServiceTests : GameTest
         prefab.Show(AdPlacement.Revive);
     }
 
+    [Theory]
+    [InlineData("promo.txt")] // not an image
+    [InlineData("missing.png")]
+    public void PromoBannerStaysEmptyWhenItsImageDoesNotLoad(string file)
+    {
+        File.WriteAllText(Path.Combine(Data, "promo.txt"), "not an image");
+        RemoteConfig("{ 'ads_banner_image': '" + new Uri(Path.Combine(Data, file)).AbsoluteUri + "', 'ads_banner_link': 'https://example.com/promo' }");
+        StartReturning();
+        Host.Run("click PlayClassic");
+        Host.Run("click Pause");
+        Assert.Null(Host.FindButton("PromoBanner").GetComponent<UnityEngine.UI.Image>().sprite);
+        Host.Run("click PromoBanner");
+        Assert.False(Logged("url:"));
+    }
+
     [Fact]
     public void LaunchCancelsLocalNotificationsOneToThree()
     {
