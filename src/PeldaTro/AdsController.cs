@@ -39,15 +39,15 @@ namespace PeldaTro
             Debug.Log("LoadAd: " + adPlacement);
             try
             {
-                // Clones from an earlier load of this placement are destroyed after one second
-                // rather than at once, leaving time for their callbacks to arrive.
+                // The holder of an earlier load of this placement, with its clones, is destroyed
+                // after one second rather than at once, leaving time for their callbacks to arrive.
                 if (CurrentAdList.ContainsKey(adPlacement) && CurrentAdList[adPlacement] != null && CurrentAdList[adPlacement].Count > 0)
                 {
                     //Load again
                     var adlist = new List<BaseAdsNetwork>(CurrentAdList[adPlacement]);
                     foreach (var baseAdsNetwork in adlist)
                     {
-                        Destroy(baseAdsNetwork.gameObject, 1f);
+                        Destroy(baseAdsNetwork.transform.parent.gameObject, 1f);
                     }
                 }
                 // Cleared first so that if building the new list throws, ShowAd makes a new list
@@ -101,7 +101,7 @@ namespace PeldaTro
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex);
+                Debug.LogException(ex);
             }
         }
 
@@ -240,7 +240,7 @@ namespace PeldaTro
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex);
+                Debug.LogException(ex);
             }
         }
 
@@ -361,6 +361,10 @@ namespace PeldaTro
         {
             foreach (var pair in CurrentAdList)
             {
+                if (pair.Value == null)
+                {
+                    continue;
+                }
                 foreach (var item in pair.Value)
                 {
                     if (item != null)
