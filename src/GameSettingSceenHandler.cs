@@ -34,6 +34,8 @@ public class GameSettingSceenHandler : InstanceManager<GameSettingSceenHandler>,
 
 	private Animator anim;
 
+	private bool isLeaving;
+
 	protected override void Awake()
 	{
 		base.Awake();
@@ -84,6 +86,12 @@ public class GameSettingSceenHandler : InstanceManager<GameSettingSceenHandler>,
 
 	private IEnumerator OnBack()
 	{
+		// The first tap leaves; later taps wait for the screen's next show.
+		if (isLeaving)
+		{
+			yield break;
+		}
+		isLeaving = true;
 		anim.Play("menu_hide");
 		Material mat = GetComponent<Image>().material;
 		DOTween.To(delegate(float value)
@@ -98,6 +106,11 @@ public class GameSettingSceenHandler : InstanceManager<GameSettingSceenHandler>,
 
 	private IEnumerator OnReplay()
 	{
+		if (isLeaving)
+		{
+			yield break;
+		}
+		isLeaving = true;
 		anim.Play("menu_hide");
 		Material mat = GetComponent<Image>().material;
 		DOTween.To(delegate(float value)
@@ -110,6 +123,11 @@ public class GameSettingSceenHandler : InstanceManager<GameSettingSceenHandler>,
 
 	private IEnumerator OnMenu()
 	{
+		if (isLeaving)
+		{
+			yield break;
+		}
+		isLeaving = true;
 		anim.Play("menu_hide");
 		Material mat = GetComponent<Image>().material;
 		DOTween.To(delegate(float value)
@@ -166,6 +184,7 @@ public class GameSettingSceenHandler : InstanceManager<GameSettingSceenHandler>,
 	/// </summary>
 	public void OnScreenShow()
 	{
+		isLeaving = false;
 		anim.Play("menu_show");
 		ShowBanner();
 		Material mat = GetComponent<Image>().material;
