@@ -57,7 +57,8 @@ public class GamePlaySceenHandler : InstanceManager<GamePlaySceenHandler>, IScre
 
     private int giftBoxShowCounter = 0;
 
-    private Coroutine giftBoxCoroutine;               // the gift box chain's running link, or the one the screen's hide stopped
+    /// <summary>The gift box chain's running link, or the one the screen's hide stopped.</summary>
+    private Coroutine giftBoxCoroutine;
 
     private bool isQuestPanelShowing = true;
 
